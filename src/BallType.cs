@@ -19,6 +19,7 @@ public class BallType
         SIZERL,
         SIZERS,
         SIZEXS,
+        STANDART,
     }
 
     public enum Class

@@ -144,7 +144,7 @@ public class ItemController : MonoBehaviour
     {
         // Hide all buttons first, then enable only those the skin's state allows.
         BlackHoleButton.SetActive(false);
-        BlackHoleButton.GetComponentInChildren<Text>().text = skin.BonusCost.ToString();
+        BlackHoleButton.GetComponentInChildren<Text>(true).text = skin.BonusCost.ToString();
         ButtonBuyCost.SetActive(false);
         ButtonChoose.SetActive(false);
         ButtonUpgrade.SetActive(false);

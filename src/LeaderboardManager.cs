@@ -12,6 +12,7 @@ public class LeaderboardManager : MonoBehaviour
 	{
 		Instance = Instance ?? this;
 		DontDestroyOnLoad(transform.gameObject);
+		Load();
 	}
 	
 	public void Load()

@@ -109,7 +109,8 @@ public class RewardController : MonoBehaviour
     {
         NONE,
         COINS,
-        BALL
+        BALL,
+        EMPTY
     }
     [System.Serializable]
     public struct Cell

@@ -37,7 +37,7 @@ public class TextProcessor : MonoBehaviour {
         }
     }
 
-    public static void LoadLanguage(string filename, bool enabledTextAppend = true) {
+    public static void LoadLanguage(string filename = null, bool enabledTextAppend = true) {
         GetInstance();
         EnabledTextAppend = enabledTextAppend;
         TextAsset langFile = null;

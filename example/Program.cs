@@ -14,6 +14,7 @@ static class Program
 
     static int Main(string[] args)
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Bot = args.Contains("--bot");
         int seed = Array.IndexOf(args, "--seed");
         if (seed >= 0) UnityEngine.Random.InitState(int.Parse(args[seed + 1]));
@@ -42,10 +43,10 @@ static class Program
                 case "up": Player.TouchUp(); break;
                 case "key" when w.Length > 1 && w[1] == "escape": Player.Key(KeyCode.Escape); break;
                 case "wait": Player.Run(Number(1)); break;
-                case "show": Screen.Print(); break;
+                case "show": ScreenText.Print(); break;
                 case "quit": return false;
                 case "click" when w.Length > 1:
-                    var button = Screen.Pressable(w[1]);
+                    var button = ScreenText.Pressable(w[1]);
                     if (button == null) Console.WriteLine("no " + w[1] + " on the screen");
                     else Player.Click(button);
                     break;

@@ -12,7 +12,7 @@ using static Build;
 /// The game's three scenes, built as the editor would have saved them: the logo, the intro video
 /// (a blank placeholder) and the game.
 /// </summary>
-static class Scenes
+public static class Scenes
 {
     public const string First = "Logo";
 

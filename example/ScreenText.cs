@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>The screen as text: the HUD, the board, the gun, the open windows and the buttons.</summary>
-static class Screen
+public static class ScreenText
 {
     public const string Legend = "+1 drone, $ coin, <> row laser, | column laser, * bomb, ? randomizer, @ black hole, "
         + "C collector, ^ rows up, _ bottom border, B boss part, o drone";

@@ -67,6 +67,13 @@ public sealed class Play : IDisposable
         Player.TouchUp();
     }
 
+    /// <summary>Shoots at a point: the gun turns twice the drag's angle, away from the drag's side.</summary>
+    public void ShootAt(Vector2 target)
+    {
+        var d = target - (Vector2)GameObject.Find("LaunchPoint").transform.position;
+        Shoot(-200 * Mathf.Sin(Mathf.Atan2(d.x, d.y) / 2) / Mathf.Cos(Mathf.Atan2(d.x, d.y) / 2));
+    }
+
     public void Click(string name)
     {
         var button = ScreenText.Pressable(name);
@@ -83,6 +90,7 @@ public sealed class Play : IDisposable
                 GamePorgressSaver.SaveFieldCell(c, r, ObjectType.NONE, 0);
         foreach (var cell in cells) GamePorgressSaver.SaveFieldCell(cell.col, cell.row, cell.type, cell.count);
         PlayerPrefsUtility.SetBool("LogoProcessed3");
+        PlayerPrefs.Save();
     }
 
     public static FieldObject At(int row, int col) =>

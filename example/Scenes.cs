@@ -124,7 +124,7 @@ public static class Scenes
         // ---- drones, blocks, bonuses and bosses: the prefabs ----
         Transform DroneView(string name) => Prefab(name, BallLayer, go =>
         {
-            go.transform.localScale = Vector3.one * 0.5f;
+            go.transform.localScale = Vector3.one * 0.7f;
             Add<CircleCollider2D>(go, new { radius = 0.3f });
             Add<Animator>(go);
             Add<Drone>(go);
@@ -402,7 +402,7 @@ public static class Scenes
             downBorder, Sparks = spark, HandTutor = hand,
             Mask = (LayerMask)(1 << EnemyLayer | 1 << BonusLayer), EnemyMask = (LayerMask)(1 << EnemyLayer),
             Gradients = new[] { new Enemy.gradients { odin = new Gradient(), dwa = new Gradient() } },
-            NormalScale = Vector3.one * 0.5f, SmallScale = Vector3.one * 0.35f, LargeScale = Vector3.one * 0.7f
+            NormalScale = Vector3.one * 0.7f, SmallScale = Vector3.one * 0.55f, LargeScale = Vector3.one
         });
         Set(super, new
         {

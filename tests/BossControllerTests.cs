@@ -5,7 +5,7 @@ using Xunit;
 public class BossControllerTests
 {
     /// <summary>A game one turn before the boss level, the boss brought in by that turn.</summary>
-    public static Play BossArrives(System.Action prefs = null)
+    internal static Play BossArrives(System.Action prefs = null)
     {
         var play = new Play();
         Play.SaveBoard(4, 40, (1, 0, ObjectType.ENEMY, 90));
@@ -17,7 +17,7 @@ public class BossControllerTests
         return play;
     }
 
-    public static void Defeat(Play play)
+    internal static void Defeat(Play play)
     {
         foreach (var part in Object.FindObjectsOfType<Boss>()) part.Hit(part.Count);
         play.Wait(4);

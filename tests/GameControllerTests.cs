@@ -61,4 +61,18 @@ public class GameControllerTests
         Player.TouchUp();
         Assert.Equal(1, Time.timeScale);
     }
+
+    [Fact]
+    public void ClearingTheBoardGivesItsRewardBannerAndCleanerCount()
+    {
+        using var play = new Play();
+        Play.SaveBoard(5, 1, (2, 3, ObjectType.ENEMY, 1));
+        play.Launch(seconds: 3);
+        play.Shoot();
+        play.Wait(2);
+        Assert.Contains("sound RewardClearField", play.Lines);
+        Assert.Equal(25, SuperManager.Instance.ScoreManager.Coins);
+        Assert.Equal(1, AchievementManager.GetAchieveState(AchievmentType.Cleaner).CurrentState);
+        Assert.True(Mathf.Abs(GameObject.Find("FieldEmptyBanner").transform.position.x) < 1);
+    }
 }

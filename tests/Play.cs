@@ -38,9 +38,10 @@ public sealed class Play : IDisposable
             .ToDictionary(f => f, f => f.GetValue(null));
 
     /// <summary>A launch of the player: the first scene, or a later one as when it was opened directly.</summary>
-    public Play Launch(string scene = Scenes.First, float seconds = 5)
+    public Play Launch(string scene = Scenes.First, float seconds = 5, bool bot = false)
     {
         foreach (var s in statics) s.Key.SetValue(null, s.Value);
+        Scenes.Bot = bot;
         Player.Reset();
         Player.Output = Lines.Add;
         Scenes.Register();
@@ -92,6 +93,8 @@ public sealed class Play : IDisposable
         PlayerPrefsUtility.SetBool("LogoProcessed3");
         PlayerPrefs.Save();
     }
+
+    public System.Collections.Generic.IEnumerable<int> Skins() => Enumerable.Range(0, SkinContainer.Instance.BallsCount());
 
     public static FieldObject At(int row, int col) =>
         Field.ObjectFromFieldPos(col, row, ~0)?.GetComponent<FieldObject>();

@@ -1,0 +1,18 @@
+using UnityEngine;
+using Xunit;
+
+public class AITests
+{
+    [Fact]
+    public void TheTestBotAimsFiresAndRestartsAfterGameOverByItself()
+    {
+        using var play = new Play();
+        Play.SaveBoard(12, 1, (7, 3, ObjectType.ENEMY, 90));
+        play.Launch(seconds: 2, bot: true);
+        Assert.Contains("sound GunLaunch", play.Lines);
+        for (int i = 0; i < 40 && !play.Lines.Contains("sound GameOver"); i++) play.Wait(0.5f);
+        Assert.Equal(GameState.MenuState.MAINMENU_GAMEOVER, GameState.MenuStatus);
+        play.Wait(1.5f);
+        Assert.Equal((GameState.MenuState.GAMEPLAY, 2), (GameState.MenuStatus, GameState.Level));
+    }
+}

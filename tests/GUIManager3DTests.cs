@@ -87,4 +87,28 @@ public class GUIManager3DTests
         poor.Wait(1);
         Assert.Equal((GameState.MenuState.INAPPOPUP, 50), (GameState.MenuStatus, SuperManager.Instance.ScoreManager.Coins));
     }
+
+    [Fact]
+    public void TheScoreShowsUpTo999AndTheCoinsUpTo9999()
+    {
+        using var play = new Play().Launch(Scenes.First, 6);
+        var gui = SuperManager.Instance.GUIManager;
+        SuperManager.Instance.ScoreManager.UpdateScore(999);
+        gui.OnScoreUpdate();
+        play.Wait(0.5f);
+        Assert.Equal("999", gui.ScoreText.text);
+        SuperManager.Instance.ScoreManager.UpdateScore(1200);
+        gui.OnScoreUpdate();
+        play.Wait(0.5f);
+        Assert.Equal(("999+", "1200"), (gui.ScoreText.text, gui.BestText.text));
+
+        SuperManager.Instance.ScoreManager.AddCoins(9999);
+        gui.CoinsUpdate();
+        play.Wait(2.5f);
+        Assert.Equal("9999+", gui.CoinText.text);
+        SuperManager.Instance.ScoreManager.Buy(9000);
+        gui.CoinsUpdate();
+        play.Wait(2.5f);
+        Assert.Equal("999", gui.CoinText.text);
+    }
 }

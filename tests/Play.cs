@@ -24,6 +24,14 @@ public sealed class Play : IDisposable
     {
         Environment.SetEnvironmentVariable(Application.DataPathVariable, folder);
         Environment.SetEnvironmentVariable("LC_ALL", language);
+        Restart();
+    }
+
+    void Restart()
+    {
+        foreach (var s in statics) s.Key.SetValue(null, s.Value);
+        Player.Reset();
+        Player.Output = Lines.Add;
     }
 
     static Dictionary<FieldInfo, object> Snapshot() =>
@@ -40,10 +48,8 @@ public sealed class Play : IDisposable
     /// <summary>A launch of the player: the first scene, or a later one as when it was opened directly.</summary>
     public Play Launch(string scene = Scenes.First, float seconds = 5, bool bot = false)
     {
-        foreach (var s in statics) s.Key.SetValue(null, s.Value);
+        Restart();
         Scenes.Bot = bot;
-        Player.Reset();
-        Player.Output = Lines.Add;
         Scenes.Register();
         Player.Start(scene);
         Player.Run(seconds);

@@ -104,7 +104,7 @@ public static class ScreenText
         foreach (var name in new[] { "Beauty", "Egg", "HandTutor" })
         {
             var shown = GameObject.Find(name);
-            if (shown != null) s.AppendLine("shown " + name + ": " + Texts(shown.transform));
+            if (shown != null) s.AppendLine(("shown " + name + ": " + Texts(shown.transform)).TrimEnd(' ', ':'));
         }
         s.AppendLine("buttons: " + string.Join(", ", Pressables().Select(t => t.name).Distinct()));
         Console.Write(s);

@@ -111,4 +111,22 @@ public class GUIManager3DTests
         play.Wait(2.5f);
         Assert.Equal("999", gui.CoinText.text);
     }
+
+    [Fact]
+    public void TheEasterEggRunsAfterGameOversAtLevels26And34And49InARow()
+    {
+        using var play = new Play().Launch(Scenes.First, 6);
+        foreach (var level in new[] { 26, 34, 30, 26, 34, 49 })
+        {
+            Assert.Null(GameObject.Find("Egg"));
+            GameState.Level = level;
+            SuperManager.Instance.GameController.GameOver();
+            play.Wait(1.5f);
+            if (level == 49) break;
+            play.Click("StartButton");
+            play.Wait(2);
+        }
+        Assert.NotNull(GameObject.Find("Egg"));
+        Assert.Contains("analytics EggReached!", play.Lines);
+    }
 }

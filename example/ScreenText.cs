@@ -24,6 +24,8 @@ public static class ScreenText
 
     public static EventTrigger Pressable(string name) => Pressables().FirstOrDefault(t => t.name == name);
 
+    static string Shown(string what, Component root) => (what + ": " + Texts(root)).TrimEnd(' ', ':');
+
     static string Texts(Component root) => string.Join(" | ",
         root.GetComponentsInChildren<Text>().Select(t => t.text)
             .Concat(root.GetComponentsInChildren<TextMesh>().Select(t => t.text))
@@ -93,18 +95,21 @@ public static class ScreenText
         }
 
         var menu = Object.FindObjectOfType<GUIDroneControll>();
-        if (menu.Drone.gameObject.activeSelf) s.AppendLine("window Menu: " + Texts(menu.CommonContainer));
+        if (menu.Drone.gameObject.activeSelf) s.AppendLine(Shown("window Menu", menu.CommonContainer));
         foreach (var w in Object.FindObjectsOfType<InformationPanel>().Where(p => !p.IsHided))
-            s.AppendLine("window " + w.name + ": " + Texts(w));
+            s.AppendLine(Shown("window " + w.name, w));
+        foreach (var day in Object.FindObjectsOfType<Day>())
+            s.AppendLine($"  day {day.DayNum + 1}" + (day.transform.GetChild(0).gameObject.activeSelf ? " taken" : "")
+                + (day.transform.GetChild(1).gameObject.activeSelf ? " today" : ""));
         foreach (var page in Object.FindObjectsOfType<ItemInformationPanel>().Where(p => p.transform.GetChild(0).gameObject.activeSelf))
-            s.AppendLine("window Dock: " + Texts(page));
+            s.AppendLine(Shown("window Dock", page));
         var boss = CapsulesWindow.Instance;
         if (boss != null && boss.infoPanel.gameObject.activeSelf && OnScreen(boss.infoPanel))
-            s.AppendLine("window BossReward: " + Texts(boss.infoPanel));
+            s.AppendLine(Shown("window BossReward", boss.infoPanel));
         foreach (var name in new[] { "Beauty", "Egg", "HandTutor" })
         {
             var shown = GameObject.Find(name);
-            if (shown != null) s.AppendLine(("shown " + name + ": " + Texts(shown.transform)).TrimEnd(' ', ':'));
+            if (shown != null) s.AppendLine(Shown("shown " + name, shown.transform));
         }
         s.AppendLine("buttons: " + string.Join(", ", Pressables().Select(t => t.name).Distinct()));
         Console.Write(s);

@@ -19,6 +19,6 @@ public class EnemyManagerTests
             Player.Frame();
             randomizer = Object.FindObjectsOfType<BonusMoveRandomizer>().SingleOrDefault(b => b.IsMadeByStuck);
         }
-        Assert.True(Vector2.Distance(Object.FindObjectOfType<Ball>().transform.position, randomizer.transform.position) < 0.2f);
+        Assert.True(((Vector2)Object.FindObjectOfType<Ball>().transform.position - (Vector2)randomizer.transform.position).magnitude < 0.2f);
     }
 }

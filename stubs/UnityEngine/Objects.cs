@@ -156,7 +156,6 @@ namespace UnityEngine
             get => m_Enabled;
             set => PlayerLoop.SetEnabled(this, value);
         }
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -179,8 +178,6 @@ namespace UnityEngine
             return o;
         }
     }
-
-    public enum Space { World, Self }
 
     /// <summary>Position, rotation and scale relative to the parent, with world values derived.</summary>
     public class Transform : Component, IEnumerable
@@ -224,7 +221,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public Transform Find(string childName) => children.FirstOrDefault(c => c.name == childName);
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -247,7 +243,6 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var s = lossyScale;
@@ -255,11 +250,7 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
+        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
@@ -268,7 +259,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? rotation * translation : translation;
+        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 }

@@ -10,20 +10,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
         public bool isKinematic;
         public bool simulated = true;
         public float gravityScale = 1;
-
-        public RigidbodyType2D bodyType
-        {
-            get => isKinematic ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-            set => isKinematic = value != RigidbodyType2D.Dynamic;
-        }
 
         internal bool Moving => simulated && !isKinematic;
     }
@@ -68,7 +60,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         Vector2 Half { get { var s = transform.lossyScale; return new Vector2(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y)) * 0.5f; } }
         Vector2 AxisX { get { Vector2 r = transform.right; return r.sqrMagnitude > 1e-8f ? r.normalized : Vector2.right; } }
@@ -176,7 +168,6 @@ namespace UnityEngine
         public Vector2 normal { get; internal set; }
         public Vector2 centroid { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -196,9 +187,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.mask;
         public static implicit operator LayerMask(int m) => new LayerMask { mask = m };
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => names[layer] ?? "";
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
 
     public static class Physics2D
@@ -236,8 +224,6 @@ namespace UnityEngine
             if (ignore) { ignoredLayers.Add((layer1, layer2)); ignoredLayers.Add((layer2, layer1)); }
             else { ignoredLayers.Remove((layer1, layer2)); ignoredLayers.Remove((layer2, layer1)); }
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers.Contains((layer1, layer2));
 
         static Collider2D[] Live(int mask) => Object.FindObjectsOfType<Collider2D>()
             .Where(c => c.enabled && (mask & 1 << c.gameObject.layer) != 0).ToArray();
@@ -334,8 +320,7 @@ namespace UnityEngine
                     var centroid = origin + dir * t;
                     yield return new RaycastHit2D
                     {
-                        collider = c, distance = t, normal = n, centroid = centroid, point = centroid - n * radius,
-                        fraction = float.IsInfinity(distance) ? 0 : t / distance
+                        collider = c, distance = t, normal = n, centroid = centroid, point = centroid - n * radius
                     };
                 }
         }

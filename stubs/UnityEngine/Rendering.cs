@@ -57,7 +57,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
     }
 
     public class LineRenderer : Renderer
@@ -99,7 +99,6 @@ namespace UnityEngine
     /// <summary>An orthographic camera mapping the screen's pixels to the world.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
@@ -134,7 +133,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string state;
-        public float normalizedTime { get; internal set; }
         public bool IsName(string name) => state == name;
     }
 
@@ -155,8 +153,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float t = length > 0 ? (Time.time - startTime) / length : 1;
-            return new AnimatorStateInfo { state = t < 1 ? state : null, normalizedTime = t };
+            return new AnimatorStateInfo { state = Time.time - startTime < length ? state : null };
         }
     }
 
@@ -173,7 +170,6 @@ namespace UnityEngine
         {
             internal ParticleSystem system;
             public MinMaxGradient startColor { get => system.startColor; set => system.startColor = value; }
-            public float duration => system.duration;
         }
 
         public float duration = 1;

@@ -27,14 +27,12 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
     /// <summary>One finger, fed by the start program: present while down and on the frame it lifts.</summary>
@@ -69,12 +67,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && released;
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
         public static int touchCount => down || released ? 1 : 0;
-        public static Touch GetTouch(int index) => new Touch
-        {
-            fingerId = 0,
-            position = pointer,
-            phase = pressed ? TouchPhase.Began : released ? TouchPhase.Ended : TouchPhase.Moved
-        };
+        public static Touch GetTouch(int index) => new Touch { fingerId = 0, position = pointer };
     }
 
     public static class Screen
@@ -86,7 +79,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Player.Log?.Invoke(message?.ToString());
-        public static void LogWarning(object message) => Player.Log?.Invoke(message?.ToString());
         public static void LogError(object message) => Error(message?.ToString());
         public static void LogException(Exception e) => Error(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -98,8 +90,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Russian = 30, Spanish = 34, Ukrainian = 39, Unknown = 42 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
 
     public static class Application
     {
@@ -127,16 +119,8 @@ namespace UnityEngine
             {
                 var locale = new[] { "LC_ALL", "LC_MESSAGES", "LANG" }.Select(Environment.GetEnvironmentVariable)
                     .FirstOrDefault(v => !string.IsNullOrEmpty(v)) ?? "";
-                switch (locale.Length >= 2 ? locale.Substring(0, 2).ToLowerInvariant() : "")
-                {
-                    case "ru": return SystemLanguage.Russian;
-                    case "uk": return SystemLanguage.Ukrainian;
-                    case "de": return SystemLanguage.German;
-                    case "fr": return SystemLanguage.French;
-                    case "es": return SystemLanguage.Spanish;
-                    case "en": case "c": case "c.": case "po": return SystemLanguage.English;
-                    default: return SystemLanguage.Unknown;
-                }
+                if (locale.StartsWith("ru", StringComparison.OrdinalIgnoreCase)) return SystemLanguage.Russian;
+                return locale.StartsWith("en", StringComparison.OrdinalIgnoreCase) ? SystemLanguage.English : SystemLanguage.Unknown;
             }
         }
 
@@ -185,7 +169,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) => Values[key] = value;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
 
         public static void Save()
         {
@@ -216,7 +199,6 @@ namespace UnityEngine
             return file == null ? null : new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
         }
 
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
     }
 
     /// <summary>The social platform in use; a stand-in refuses every sign-in.</summary>

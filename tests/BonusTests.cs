@@ -5,14 +5,8 @@ using Xunit;
 /// <summary>The board's bonuses, each touched by drones shot straight up column 3.</summary>
 public class BonusTests
 {
-    static Play ShootUp(int drones, params (int row, int col, ObjectType type, int count)[] cells)
-    {
-        var play = new Play();
-        Play.SaveBoard(5, drones, cells.Append((1, 0, ObjectType.ENEMY, 50)).ToArray());
-        play.Launch(seconds: 3);
-        play.Shoot();
-        return play;
-    }
+    static Play ShootUp(int drones, params (int row, int col, ObjectType type, int count)[] cells) =>
+        Play.ShotOn(5, drones, cells.Append((1, 0, ObjectType.ENEMY, 50)).ToArray());
 
     [Fact]
     public void CoinLasersAddBombAndLineUpDoTheirWork()
@@ -40,18 +34,12 @@ public class BonusTests
             Assert.Equal((9, 2), (Play.At(3, 3).Count, SuperManager.Instance.Gun.BallsCount));
         }
         using var resisting = new Play();
+        PlayerPrefs.SetInt(BallType.Type.STANDART + "Bonused", 1);
         Play.SaveBoard(5, 2, (5, 3, ObjectType.BONUS_BLACKHOLE, 1), (2, 3, ObjectType.ENEMY, 9), (1, 0, ObjectType.ENEMY, 50));
-        SkinContainer_Bonused();
         resisting.Launch(seconds: 3);
         resisting.Shoot();
         resisting.Wait(12);
         Assert.Equal(7, Play.At(3, 3).Count);
-    }
-
-    static void SkinContainer_Bonused()
-    {
-        PlayerPrefs.SetInt(BallType.Type.STANDART + "Bonused", 1);
-        PlayerPrefs.Save();
     }
 
     [Fact]

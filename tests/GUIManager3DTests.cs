@@ -62,10 +62,7 @@ public class GUIManager3DTests
     [Fact]
     public void SecondChanceWithNoVideoReadyShowsThePopup()
     {
-        using var play = new Play();
-        Play.SaveBoard(12, 1, (7, 3, ObjectType.ENEMY, 90));
-        play.Launch(seconds: 3);
-        play.Shoot();
+        using var play = Play.ShotOn(12, 1, (7, 3, ObjectType.ENEMY, 90));
         play.Wait(5);
         play.Click("SecondChance");
         Assert.Contains("popup: Houston, we have a problem / Cannot load content [Ok]", play.Lines);

@@ -65,10 +65,7 @@ public class GameControllerTests
     [Fact]
     public void ClearingTheBoardGivesItsRewardBannerAndCleanerCount()
     {
-        using var play = new Play();
-        Play.SaveBoard(5, 1, (2, 3, ObjectType.ENEMY, 1));
-        play.Launch(seconds: 3);
-        play.Shoot();
+        using var play = Play.ShotOn(5, 1, (2, 3, ObjectType.ENEMY, 1));
         play.Wait(2);
         Assert.Contains("sound RewardClearField", play.Lines);
         Assert.Equal(25, SuperManager.Instance.ScoreManager.Coins);

@@ -102,6 +102,16 @@ public sealed class Play : IDisposable
 
     public System.Collections.Generic.IEnumerable<int> Skins() => Enumerable.Range(0, SkinContainer.Instance.BallsCount());
 
+    /// <summary>A saved game laid out, launched, and shot straight up once.</summary>
+    public static Play ShotOn(int level, int drones, params (int row, int col, ObjectType type, int count)[] cells)
+    {
+        var play = new Play();
+        SaveBoard(level, drones, cells);
+        play.Launch(seconds: 3);
+        play.Shoot();
+        return play;
+    }
+
     public static FieldObject At(int row, int col) =>
         Field.ObjectFromFieldPos(col, row, ~0)?.GetComponent<FieldObject>();
 

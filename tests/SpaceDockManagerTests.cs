@@ -67,10 +67,7 @@ public class SpaceDockManagerTests
     [Fact]
     public void TheFirstGameOverLeadsThroughTheTutorialIntoTheDockWithTwoStarterDrones()
     {
-        using var play = new Play();
-        Play.SaveBoard(12, 1, (7, 3, ObjectType.ENEMY, 90));
-        play.Launch(seconds: 3);
-        play.Shoot();
+        using var play = Play.ShotOn(12, 1, (7, 3, ObjectType.ENEMY, 90));
         play.Wait(6);
         play.Click("HideTutorWindow");
         play.Wait(1.5f);

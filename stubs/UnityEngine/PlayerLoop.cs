@@ -508,7 +508,6 @@ namespace UnityEngine
             unscaledTime += FrameTime;
             float delta = FrameTime * timeScale;
             time += delta;
-            Input.BeginFrame();
             foreach (var p in posted.Where(p => p.at < unscaledTime).ToArray())
             {
                 posted.Remove(p);

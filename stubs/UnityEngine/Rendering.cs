@@ -16,7 +16,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Texture mainTexture;
         public int renderQueue = 2000;
-        readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
 
         public Material(string name) { this.name = name; }
         public Material(Material source)
@@ -25,11 +24,10 @@ namespace UnityEngine
             color = source.color;
             mainTexture = source.mainTexture;
             renderQueue = source.renderQueue;
-            foreach (var p in source.floats) floats[p.Key] = p.Value;
         }
 
-        public void SetFloat(string property, float value) => floats[property] = value;
-        public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0;
+        /// <summary>Shader properties draw nothing here, so none is kept.</summary>
+        public void SetFloat(string property, float value) { }
     }
 
     public class Renderer : Component

@@ -54,7 +54,6 @@ namespace UnityEngine
         internal static void MoveTo(Vector2 at) => pointer = at;
         internal static void Release() { if (down) { down = false; released = true; } }
         internal static void Key(KeyCode key) => keys.Add(key);
-        internal static void BeginFrame() { }
         internal static void EndFrame()
         {
             pressed = released = false;

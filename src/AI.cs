@@ -79,6 +79,8 @@ public class AI : MonoBehaviour {
     IEnumerator Next()
     {
         yield return new WaitForSecondsRealtime(1.5f);
+        // The reward window opens once the boss has dissolved, and takes input 2 s after that.
+        while (GameState.MenuStatus != GameState.MenuState.BOSSDEFEAT || !SuperManager.Instance.GUIManager.CanPush) yield return null;
         SuperManager.Instance.GUIManager.OnBackToMenuClick();
     }
 

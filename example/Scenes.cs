@@ -268,7 +268,7 @@ public static class Scenes
         var checkpoint = MenuButton("ControllPoint", container, 1.2f, 1.5f);
         var gameOverButtons = new[] { MenuButton("StartButton", container, -1.2f, 1.5f), MenuButton("SecondChance", container, 0, 1.5f), checkpoint };
         var rate = MenuButton("Rate", container, -1.2f, 0.5f);
-        foreach (var (name, x, y) in new[] { ("Dock", 0f, 0.5f), ("MoreCoins", 1.2f, 0.5f), ("InfoButton", -1.2f, -0.5f), ("Share", 0f, -0.5f), ("OtherGames", 1.2f, -0.5f), ("Leaderboard", 0f, -1.5f) })
+        foreach (var (name, x, y) in new[] { ("Dock", 0f, 0.5f), ("MoreCoins", 1.2f, 0.5f), ("InfoButton", -1.2f, -0.5f), ("Share", 0f, -0.5f), ("OtherGames", 1.2f, -0.5f), ("Leaderboard", 0f, -1.5f), ("Achievements", 1.2f, -1.5f) })
             MenuButton(name, container, x, y);
         var droneControl = Add<GUIDroneControll>(menuDrone, new
         {

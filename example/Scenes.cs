@@ -52,7 +52,7 @@ public static class Scenes
         });
         Add<TextManager>(Obj("TextManager"));
         Add<LeaderboardManager>(Obj("LeaderboardManager"));
-        Add<DailyRewardController>(Obj("DailyRewardController"), new { DaysToRepeat = 6 });
+        Add<DailyRewardController>(Obj("DailyRewardController"));
     }
 
     static readonly string[] Sounds =

@@ -39,11 +39,11 @@ public class AchieveBeauty : MonoBehaviour
         seq.Insert(1.0f, transform.DOScale(Vector3.one, 1.0f));
 
         var color = Color.white;
-        seq.Insert(1.0f, DOTween.To(() => Shine.color, x => Shine.color = x, color, 1.0f))
+        seq.Insert(1.0f, DOTween.To(() => Shine.color, x => Shine.color = x, color, 1.0f)
             .OnStart(() =>
         {
             Shine.transform.DOLocalRotate(new Vector3(0f, 0f, Shine.transform.localEulerAngles.z - 180f), 9f, RotateMode.Fast).SetUpdate(true);
-        });
+        }));
 
         seq.AppendInterval(1.0f);
 

@@ -10,8 +10,8 @@ public class AchieveControlleer : MonoBehaviour
 
     void Awake()
     {
-        // The first instance is kept; later ones do not replace it.
-        Instance = Instance ?? this;
+        // The first living instance is kept; later ones do not replace it.
+        if (Instance == null) Instance = this;
 
         info = GetComponent<InformationPanel>();
     }

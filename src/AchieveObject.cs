@@ -94,9 +94,9 @@ public class AchieveObject : ScriptableObject
             int num = 0;
             if(CurrentAchieve > 0)
             {
-                // Example: with conditions 10 and 25 at tier 1, the start is 15. A state of 20
-                // then gives 0.5, and InverseLerp clamps to 0..1.
-                num = achieve.Achievment[CurrentAchieve].Condition - achieve.Achievment[CurrentAchieve - 1].Condition;
+                // Example: with conditions 10 and 25 at tier 1, the start is 10. A state of 16
+                // then gives 0.4, and InverseLerp clamps to 0..1.
+                num = achieve.Achievment[CurrentAchieve - 1].Condition;
             }
             var n = Mathf.InverseLerp(num, achieve.Achievment[CurrentAchieve].Condition, CurrentState);
             var min = Mathf.Lerp(0, 1, n);

@@ -158,7 +158,7 @@ public class AchievementManager : MonoBehaviour
 
     void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
     }
 
     /// <summary>

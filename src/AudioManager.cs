@@ -28,7 +28,7 @@ public class AudioManager : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         Mute = PlayerPrefs.GetInt(MUTE, 0) == 1;
         oneShots = gameObject.AddComponent<AudioSource>();
         oneShots.mute = Mute;

@@ -538,6 +538,7 @@ public class Ball : MonoBehaviour
 		isLazerhor = false;
 		Lr1.enabled = false;
 		Lr2.enabled = false;
+		boom = null;
 		isNeighbor = false;
 		isHunter = false;
 		isRandomator = false;

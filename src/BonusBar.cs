@@ -73,7 +73,7 @@ public class BonusBar : MonoBehaviour {
 		// Pops to 2.5 times the base scale (0.04 to 0.1) over one second, then shrinks back over
 		// the next.
 		obj.transform.DOScale(one * 2.5f, 1).OnComplete(()=>{
-			obj.transform.DOScale(one, 1);
+			obj.transform.DOScale(one, 1).SetUpdate(true);
 		}).SetUpdate(true);
 	}
 

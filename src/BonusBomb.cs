@@ -41,6 +41,8 @@ public class BonusBomb : BonusMoveRandomizer {
 	}
 
 	override protected void Die(){
+		EventManager.OnEndMove -= CheckToLive;
+		EventManager.OnEnemyTriggerEnd -= CheckToLive;
 		StartCoroutine (Explode ());
 	}
 

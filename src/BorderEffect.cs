@@ -39,13 +39,13 @@ public class BorderEffect : MonoBehaviour
         {
             // Dequeue then re-enqueue cycles the systems round-robin, so the oldest one is reused.
             ParticleSystem eff = effects.Dequeue();
-            // With no contact point the system is not re-enqueued and that slot is lost for good.
+            // With no contact point nothing is emitted.
             if (other.contacts.Length>0)
             {
                 eff.transform.position = other.contacts[0].point;
                 eff.Emit(1);
-                effects.Enqueue(eff);
             }
+            effects.Enqueue(eff);
         }
 
     }

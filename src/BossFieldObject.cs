@@ -56,6 +56,7 @@ public class BossFieldObject : FieldObject
     protected override void AdditionalDisables()
     {
         EventManager.OnBossDefeat -= Defeat;
+        EventManager.OnBossPartHit -= OnBossPartHit;
     }
 
     protected override void Die()

@@ -52,8 +52,8 @@ public class CapsulesWindow : MonoBehaviour {
 
 	void Awake()
 	{
-		// The first instance wins; later ones keep the earlier reference.
-		Instance = Instance ?? this;
+		// The first living instance wins; later ones keep it.
+		if (Instance == null) Instance = this;
 
 		showPos = infoPanel.position;
 		hidePos = showPos;

@@ -17,6 +17,6 @@ public class CostManager : MonoBehaviour {
 
 	private void Awake()
 	{
-		Instance = Instance ?? this;
+		if (Instance == null) Instance = this;
 	}
 }

@@ -175,9 +175,9 @@ public class DailyRewardController : MonoBehaviour {
 	private void Save()
 	{
 		dayNumber++;
-		// Wraps after DaysToRepeat. Example: with 7, the value goes 7 → 8 → 0, so it can reach
-		// DaysToRepeat itself.
-		dayNumber = dayNumber > DaysToRepeat ? 0 : dayNumber;
+		// Wraps after DaysToRepeat days. Example: with 7, the value goes 5 → 6 → 0, one for each
+		// calendar cell numbered from zero.
+		dayNumber = dayNumber >= DaysToRepeat ? 0 : dayNumber;
 		PlayerPrefs.SetInt(dayNumberString, dayNumber);
 		PlayerPrefsUtility.SetDateTime(lastRewardedTimeString, now);
 	}

@@ -27,6 +27,11 @@ public class DownBorder : MonoBehaviour
     {
     }
 
+    private void OnDestroy()
+    {
+        EventManager.OnEnemyTriggerEnd -= Off;
+    }
+
     private void Off()
     {
         Switch(false);

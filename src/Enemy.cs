@@ -185,7 +185,7 @@ public class Enemy : FieldObject
         tm = GetComponentInChildren<TextMesh>().gameObject;
         CurMat = CommonMat;
         mCollider = gameObject.GetComponent<Collider2D>();
-        StartCoroutine(CoroutineAnimation());
+        mCoroutineAnimation = StartCoroutine(CoroutineAnimation());
         mSign.material.color = CommonSignColor;
         text.color = CommonTextColor;
     }

@@ -42,7 +42,7 @@ public class EnemyManager : MonoBehaviour
 
     void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         // The field geometry is set in Awake, so FieldToWorldPos works before any Start.
         Field.Set(0, StartY.position.y, Row, Col, offsetX, offsetY, sizeEnemy.x, sizeEnemy.y);
     }

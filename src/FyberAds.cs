@@ -40,13 +40,12 @@ public class FyberAds : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		// The first instance wins; later instances still initialize the SDK and subscribe to
+		// The first living instance wins; later instances still initialize the SDK and subscribe to
 		// callbacks.
-		Instance = Instance ?? this;
-		// The Android ID and token are the ones used in every case; the iOS fields are never read
-		// here.
-		AppID = AppIDAndroid;
-		SecurityToken = SecurityTokenAndroid;
+		if (Instance == null) Instance = this;
+		bool ios = Application.platform == RuntimePlatform.IPhonePlayer;
+		AppID = ios ? AppIDIos : AppIDAndroid;
+		SecurityToken = ios ? SecurityTokenIos : SecurityTokenAndroid;
 		Initialize();
 
 	}
@@ -216,6 +215,7 @@ public class FyberAds : MonoBehaviour
         if (adFormat == AdFormat.REWARDED_VIDEO)
         {
 			rewardedVideoAd = null;
+			StartCoroutine(StartLoadingRewardDelay(5f));
         }
         if (adFormat == AdFormat.OFFER_WALL)
         {
@@ -312,6 +312,9 @@ public class FyberAds : MonoBehaviour
 			SuperManager.Instance.ScoreManager.AddCoins((int)response.DeltaOfCoins);		
 		
         SuperManager.Instance.GUIManager.CoinsUpdate();
+		if (OnCompleteOfferWall != null) {
+			OnCompleteOfferWall (response.DeltaOfCoins);
+		}
     }
 
     public void CurrencyRequest()

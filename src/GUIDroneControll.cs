@@ -109,8 +109,7 @@ public class GUIDroneControll : MonoBehaviour {
         isEnabled = true;
 
         CommonContainer.DOKill();
-        // startPos.x is used as the Y target here.
-        CommonContainer.DOMoveY(startPos.x, 1f).SetUpdate(true).SetEase(Ease.OutBack).OnComplete((() =>
+        CommonContainer.DOMoveY(startPos.y, 1f).SetUpdate(true).SetEase(Ease.OutBack).OnComplete((() =>
         {
             // Dragging is enabled only after the slide-in finishes.
             canMove = true;

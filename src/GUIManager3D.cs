@@ -144,7 +144,8 @@ public class GUIManager3D : GUIManager
         Transform eggHolder = Egg.transform.GetChild(0);
 
         // Scrolls endlessly with a linear ease on unscaled time. StopEgg only hides the object, so
-        // the tween keeps running.
+        // the tween keeps running until the next run replaces it.
+        eggHolder.DOKill();
         eggHolder.DOLocalMoveX(-15, 10).SetUpdate(true).SetLoops(int.MaxValue).SetEase(Ease.Linear);
     }
 
@@ -572,9 +573,9 @@ public class GUIManager3D : GUIManager
 
                 InAppPAnel.Hide(true, true);
 
-                // Only a popup opened from game over resets the buttons and input lock. In the
-                // other cases the underlying overlay still owns them.
-                if(lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER)
+                // Only a popup opened from the game over or pause menu resets the buttons and input
+                // lock. In the other cases the underlying overlay still owns them.
+                if(lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER || lastMenuState == GameState.MenuState.MAINMENU_PAUSE)
                 {
                     PauseButton.SetActive(true);
                     BackToMenuButton.SetActive(false);
@@ -777,11 +778,10 @@ public class GUIManager3D : GUIManager
             endColor = CoinsOddColor;
         }
 
-        // Stops a running colour tween. The count tween has no target id, so an earlier count can
-        // still be writing while a new one starts.
+        // Stops a running colour tween and an earlier count, which has CoinText as its target.
         CoinText.DOKill();
 
-        DOTween.To(()=>lastCoins, x => { lastCoins = x; CoinText.text = x.ToString();  }, endCoins, 2.0f).SetUpdate(true).OnStart(()=> {
+        DOTween.To(()=>lastCoins, x => { lastCoins = x; CoinText.text = x.ToString();  }, endCoins, 2.0f).SetTarget(CoinText).SetUpdate(true).OnStart(()=> {
             CoinText.DOColor(endColor, 0).SetUpdate(true);
         }).OnComplete(()=> {
             CoinText.DOColor(TextCoinsColor, 0).SetUpdate(true);

@@ -406,14 +406,13 @@ public class GameController : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// OnBossDefeat and OnEnemyTriggerEnd are not removed here.
-	/// </summary>
 	private void OnDisable()
 	{
 		EventManager.OnWait -= OnWait;
 		EventManager.OnReady -= OnReady;
 		EventManager.OnGameOver -= OnGameOver;
+		EventManager.OnBossDefeat -= BossDefeat;
+		EventManager.OnEnemyTriggerEnd -= OnStepComplete;
 	}
 
 	public GameObject HandTutor;

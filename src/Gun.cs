@@ -617,6 +617,7 @@ public class Gun : MonoBehaviour
             }
             catch
             {
+                yield break;
             }
         }
     }

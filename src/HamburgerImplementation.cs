@@ -13,7 +13,7 @@ public class HamburgerImplementation : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
     }
 
     public void ShareScreen()

@@ -17,7 +17,7 @@ public class InAppPanelManager : MonoBehaviour {
 
 	void Awake()
 	{
-		Instance = Instance ?? this;
+		if (Instance == null) Instance = this;
 	}
 
 

@@ -64,9 +64,9 @@ public class InformationPanel : MonoBehaviour {
             s.Insert(0.5f, childScaleUp);
         }
 
-        // IsClosed becomes false only when opening is skipped; an open played here leaves it
+        // IsClosed becomes false once the open played here ends; a skipped opening leaves it
         // unchanged.
-        if (withoutOpening)
+        if (!withoutOpening)
         {
             s.OnComplete(() =>
             {
@@ -116,11 +116,11 @@ public class InformationPanel : MonoBehaviour {
             Enable(false);
         });
         
-        if (withoutClosing)
+        if (!withoutClosing)
         {
             s.OnComplete(() =>
             {
-                // Marks closed only when the closing step was skipped.
+                // Marks closed only when the closing step was played.
                 IsClosed = true;
             });
         }
@@ -149,11 +149,9 @@ public class InformationPanel : MonoBehaviour {
         InformationInChild = transform.GetChild(0);
         mSpriteRenderer = GetComponent<SpriteRenderer>();
 
+        OpenedSize = mSpriteRenderer.size;
         if (!startOpened)
         {
-            // OpenedSize is only recorded when startOpened is false, so a start-opened panel keeps
-            // OpenedSize at zero.
-            OpenedSize = mSpriteRenderer.size;
             mSpriteRenderer.size = ClosedSize;
             InformationInChild.localScale = InformationStartSize;
         }

@@ -41,7 +41,7 @@ public class ItemInformationPanel : MonoBehaviour
         // SetUpdate(true) runs on unscaled time, so the slide still plays when Time.timeScale is
         // 0.
         Sequence s = DOTween.Sequence().SetUpdate(true).Append(t1);
-        if (withoutOpening)
+        if (!withoutOpening)
         {
             s.OnComplete(() => { IsClosed = false; });
         }

@@ -19,8 +19,8 @@ public class LastDetailReward : MonoBehaviour
 
     void Awake()
     {
-        // The first instance keeps the static reference; later copies leave it alone.
-        Instance = Instance ?? this;
+        // The first living instance keeps the static reference; later copies leave it alone.
+        if (Instance == null) Instance = this;
         info = GetComponent<InformationPanel>();
     }
 

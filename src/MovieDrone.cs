@@ -7,7 +7,7 @@ public class MovieDrone : MenuMover
 
     protected override void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         base.Awake();
     }
 }

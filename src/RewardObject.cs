@@ -15,7 +15,7 @@ public class RewardObject : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         info = GetComponent<InformationPanel>();
     }
 

@@ -12,7 +12,7 @@ public class RewardShowingBar : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
     }
 
     public void Show(string achieveType)

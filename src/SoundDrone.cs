@@ -17,7 +17,7 @@ public class SoundDrone : MenuMover
 
     protected override void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         base.Awake();
     }
 }

@@ -34,7 +34,7 @@ public class SpaceDockManager : MonoBehaviour
         // since items are indexed by the saved drone number.
         items = GetComponentsInChildren<ItemController>();
         // Keeps the first instance if one already exists.
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
     }
 
     private void Start()

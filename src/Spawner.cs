@@ -50,7 +50,7 @@ public class Spawner : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         nextBossLine = GetNextBossLine();
         bonusesProbably[0].downlevel = 0F;
         bonusesProbably[0].uplevel = bonusesProbably[0].probability / 100F;

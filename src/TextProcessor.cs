@@ -47,7 +47,7 @@ public class TextProcessor : MonoBehaviour {
         if (filename == null) {
             Debug.Log ("[TextManager] loading default language.");
             textTable = null;
-            file = null;
+            return;
         }
 
         string str = "Languages/" + filename + ".po";
@@ -93,13 +93,12 @@ public class TextProcessor : MonoBehaviour {
 
     /// <summary>
     /// Each pass fills the first %s with the next value. For example, "%s of %s" with "3" and "5"
-    /// gives "3 of 5". Without a %s the value is dropped, and other braces in the text make
-    /// string.Format throw.
+    /// gives "3 of 5". Without a %s the value is dropped; braces in the text stay as they are.
     /// </summary>
     private static string Substitute(string original, string[] subtituted) {
 
         if (subtituted.Length > 0) {
-            original = ReplaceFirst (original, "%s", "{0}");
+            original = ReplaceFirst (original.Replace ("{", "{{").Replace ("}", "}}"), "%s", "{0}");
             original = string.Format (original, subtituted [0]);
             List<string> subs = new List<string> (subtituted);
             subs.RemoveAt (0);

@@ -115,6 +115,7 @@ public class TouchController : MonoBehaviour
 			else
 			{
 				SuperManager.Instance.Gun.Rotate(0, 0);
+				angles.Clear();
 			}
 			power = 0;
 		}
@@ -141,5 +142,13 @@ public class TouchController : MonoBehaviour
 	private void StartMove()
 	{
 		canRun = true;
+	}
+
+	private void OnDestroy()
+	{
+		EventManager.OnEndMove -= EndMove;
+		EventManager.OnWait -= StartMove;
+		EventManager.OnEnemyTrigger -= ContinueCanMove;
+		EventManager.OnEnemyTriggerEnd -= ContinueCanMoveEnd;
 	}
 }

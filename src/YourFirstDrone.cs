@@ -18,7 +18,7 @@ public class YourFirstDrone : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         info = GetComponent<InformationPanel>();
     }
 

@@ -23,7 +23,7 @@ public class YourReward : MonoBehaviour
 
     private void Awake()
     {
-        Instance = Instance ?? this;
+        if (Instance == null) Instance = this;
         info = GetComponent<InformationPanel>();
     }
 

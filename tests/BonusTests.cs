@@ -24,6 +24,17 @@ public class BonusTests
     }
 
     [Fact]
+    public void ABombLeftAloneForATurnExplodesOnceWhenHitOnItsLastTurn()
+    {
+        using var play = ShootUp(8, (4, 3, ObjectType.BONUS_BOMB, 1), (4, 2, ObjectType.ENEMY, 50), (4, 4, ObjectType.ENEMY, 50), (6, 3, ObjectType.ENEMY, 8));
+        play.Wait(8);
+        Assert.Equal(ObjectType.BONUS_BOMB, Play.At(5, 3).Type);
+        play.Shoot();
+        play.Wait(8);
+        Assert.Equal((42, 42), (Play.At(6, 2).Count, Play.At(6, 4).Count));
+    }
+
+    [Fact]
     public void TheBlackHoleSwallowsDronesButNotThoseThatResistIt()
     {
         using (var play = ShootUp(2, (5, 3, ObjectType.BONUS_BLACKHOLE, 1), (2, 3, ObjectType.ENEMY, 9)))

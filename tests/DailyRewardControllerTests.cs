@@ -29,6 +29,12 @@ public class DailyRewardControllerTests
         play.Click("BackToMenu");
         play.Wait(1);
         Assert.Equal((GameState.MenuState.GAMEPLAY, GameState.State.READY), (GameState.MenuStatus, GameState.Status));
+
+        using var seventh = LaunchAfter(1, 6);
+        Assert.True(GameObject.Find("Day7").transform.GetChild(1).gameObject.activeSelf);
+        seventh.Click("DailyCapsule");
+        seventh.Wait(2);
+        Assert.Equal(0, PlayerPrefs.GetInt("DAYSCOUNT"));
     }
 
     [Fact]

@@ -48,6 +48,15 @@ public class GameControllerTests
         play.Wait(1);
         Assert.Equal(GameState.State.READY, GameState.Status);
         Assert.DoesNotContain("sound GunLaunch", play.Lines);
+
+        play.Shoot(-160, 0);
+        // A short drag after that sideways one aims by its own angles only.
+        Player.TouchDown(new Vector2(360, 300));
+        Player.TouchMove(new Vector2(440, 100));
+        play.Wait(0.1f);
+        Player.TouchUp();
+        play.Wait(0.1f);
+        Assert.True(Object.FindObjectOfType<Ball>().GetComponent<Rigidbody2D>().velocity.x < -1);
     }
 
     [Fact]

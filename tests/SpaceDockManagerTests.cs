@@ -38,8 +38,13 @@ public class SpaceDockManagerTests
         Assert.Equal(1, SkinContainer.Instance.GetCurrentDroneNum());
         Assert.Equal("Selected", GameObject.Find("Label").GetComponent<UnityEngine.UI.Text>().text);
 
+        int droneIn = play.Lines.Count(l => l == "sound MenuDroneIn");
         play.Click("BackToMenu");
-        play.Wait(2);
+        play.Wait(0.2f);
+        // The menu drone comes back once the dock's page has left.
+        Assert.Equal(droneIn, play.Lines.Count(l => l == "sound MenuDroneIn"));
+        play.Wait(1.8f);
+        Assert.Equal(droneIn + 1, play.Lines.Count(l => l == "sound MenuDroneIn"));
         play.Click("Continue");
         play.Wait(2);
         play.Shoot();

@@ -130,14 +130,14 @@ public class Ball : MonoBehaviour
 
 	private void OnCollisionEnter2D(Collision2D other)
 	{
-		FieldObject component = other.collider.GetComponent<FieldObject>();
-		if (wasInc && component != null)
+		FieldObject fieldObject = other.collider.GetComponent<FieldObject>();
+		if (wasInc && fieldObject != null)
 		{
-			component.Hit(100);
+			fieldObject.Hit(100);
 		}
-		if (isHunter && component != null)
+		if (isHunter && fieldObject != null)
 		{
-			component.Hit(HitTriggerAmount);
+			fieldObject.Hit(HitTriggerAmount);
 		}
 		if (other.gameObject.CompareTag("DownBorder"))
 		{
@@ -170,12 +170,12 @@ public class Ball : MonoBehaviour
 		}
 		else if (other.gameObject.CompareTag("Boss"))
 		{
-			if (component != null && component.Count > 0)
+			if (fieldObject != null && fieldObject.Count > 0)
 			{
 				WasDamage = true;
 				if (IncreasedHit)
 				{
-					component.Hit(1);
+					fieldObject.Hit(1);
 				}
 			}
 			if (isRandomator)
@@ -214,7 +214,7 @@ public class Ball : MonoBehaviour
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		if ((bool)other.gameObject.GetComponent<BonusCollector>() && !IsBonused && !isDied)
+		if (other.gameObject.GetComponent<BonusCollector>() && !IsBonused && !isDied)
 		{
 			isDied = true;
 			mCollider.enabled = false;
@@ -223,12 +223,12 @@ public class Ball : MonoBehaviour
 		}
 		if (other.gameObject.layer.Equals(LayerMask.NameToLayer("Enemy")))
 		{
-			int num = HitTriggerAmount;
+			int hitAmount = HitTriggerAmount;
 			if (IncreasedHit)
 			{
-				num *= 2;
+				hitAmount *= 2;
 			}
-			other.GetComponent<FieldObject>().Hit(num);
+			other.GetComponent<FieldObject>().Hit(hitAmount);
 		}
 	}
 
@@ -281,11 +281,11 @@ public class Ball : MonoBehaviour
 		if (isPerforator && !firstPerforatorObjExits)
 		{
 			Vector3 position = mTransform.position;
-			Collider2D collider2D = Physics2D.OverlapCircle(position, 0.35f, Mask);
-			if ((bool)collider2D)
+			Collider2D overlapped = Physics2D.OverlapCircle(position, 0.35f, Mask);
+			if (overlapped)
 			{
-				firstPerforatorObjExits = collider2D;
-				Physics2D.IgnoreCollision(mCollider, collider2D);
+				firstPerforatorObjExits = overlapped;
+				Physics2D.IgnoreCollision(mCollider, overlapped);
 			}
 		}
 	}
@@ -527,7 +527,7 @@ public class Ball : MonoBehaviour
 		mTransform.localScale = new Vector3(0.7f, 0.7f, 0.7f);
 		drone.Die();
 		IsHateBlackHole = false;
-		if ((bool)firstPerforatorObjExits)
+		if (firstPerforatorObjExits)
 		{
 			Physics2D.IgnoreCollision(mCollider, firstPerforatorObjExits, false);
 			firstPerforatorObjExits = null;
@@ -565,7 +565,7 @@ public class Ball : MonoBehaviour
 
 	private void Explode()
 	{
-		Vector2[] array = new Vector2[4]
+		Vector2[] directions = new Vector2[4]
 		{
 			mTransform.up,
 			-mTransform.up,
@@ -575,20 +575,20 @@ public class Ball : MonoBehaviour
 		StartCoroutine(Blink());
 		for (int i = 0; i < 4; i++)
 		{
-			RaycastHit2D raycastHit2D = Physics2D.Raycast(mTransform.position, array[i], Field.CellWidth, Mask);
-			if (!raycastHit2D)
+			RaycastHit2D hit = Physics2D.Raycast(mTransform.position, directions[i], Field.CellWidth, Mask);
+			if (!hit)
 			{
 				continue;
 			}
-			FieldObject component = raycastHit2D.transform.GetComponent<FieldObject>();
-			if (!(component != null) || (component.Type != ObjectType.BOSS && component.Type != ObjectType.ENEMY && component.Type != ObjectType.ENEMY_CUT && component.Type != ObjectType.ENEMY_TRIAN && component.Type != ObjectType.ENEMY_TRIANINVERS))
+			FieldObject target = hit.transform.GetComponent<FieldObject>();
+			if (target == null || (target.Type != ObjectType.BOSS && target.Type != ObjectType.ENEMY && target.Type != ObjectType.ENEMY_CUT && target.Type != ObjectType.ENEMY_TRIAN && target.Type != ObjectType.ENEMY_TRIANINVERS))
 			{
 				continue;
 			}
-			int num = ((component.Count <= HitTriggerAmount) ? component.Count : HitTriggerAmount);
-			for (int j = 0; j < num; j++)
+			int hitCount = target.Count <= HitTriggerAmount ? target.Count : HitTriggerAmount;
+			for (int j = 0; j < hitCount; j++)
 			{
-				component.Hit(1);
+				target.Hit(1);
 			}
 		}
 	}
@@ -613,33 +613,33 @@ public class Ball : MonoBehaviour
 
 	private void Shoot(Vector2 dir1, Vector2 dir2)
 	{
-		RaycastHit2D[] array = Physics2D.RaycastAll(mTransform.position, dir1, float.PositiveInfinity);
-		RaycastHit2D[] array2 = Physics2D.RaycastAll(mTransform.position, dir2, float.PositiveInfinity);
-		foreach (RaycastHit2D raycastHit2D in array)
+		RaycastHit2D[] hits1 = Physics2D.RaycastAll(mTransform.position, dir1, float.PositiveInfinity);
+		RaycastHit2D[] hits2 = Physics2D.RaycastAll(mTransform.position, dir2, float.PositiveInfinity);
+		foreach (RaycastHit2D hit in hits1)
 		{
-			FieldObject component = raycastHit2D.transform.GetComponent<FieldObject>();
-			if (component != null && (component.Type == ObjectType.BOSS || component.Type == ObjectType.ENEMY || component.Type == ObjectType.ENEMY_CUT || component.Type == ObjectType.ENEMY_TRIAN || component.Type == ObjectType.ENEMY_TRIANINVERS))
+			FieldObject target = hit.transform.GetComponent<FieldObject>();
+			if (target != null && (target.Type == ObjectType.BOSS || target.Type == ObjectType.ENEMY || target.Type == ObjectType.ENEMY_CUT || target.Type == ObjectType.ENEMY_TRIAN || target.Type == ObjectType.ENEMY_TRIANINVERS))
 			{
-				component.Hit(1);
+				target.Hit(1);
 			}
-			if (raycastHit2D.transform.tag.Contains("Border"))
+			if (hit.transform.tag.Contains("Border"))
 			{
 				Lr1.SetPosition(0, base.transform.position);
-				Lr1.SetPosition(1, raycastHit2D.point);
+				Lr1.SetPosition(1, hit.point);
 				break;
 			}
 		}
-		foreach (RaycastHit2D raycastHit2D2 in array2)
+		foreach (RaycastHit2D hit in hits2)
 		{
-			FieldObject component2 = raycastHit2D2.transform.GetComponent<FieldObject>();
-			if (component2 != null && (component2.Type == ObjectType.BOSS || component2.Type == ObjectType.ENEMY || component2.Type == ObjectType.ENEMY_CUT || component2.Type == ObjectType.ENEMY_TRIAN || component2.Type == ObjectType.ENEMY_TRIANINVERS))
+			FieldObject target = hit.transform.GetComponent<FieldObject>();
+			if (target != null && (target.Type == ObjectType.BOSS || target.Type == ObjectType.ENEMY || target.Type == ObjectType.ENEMY_CUT || target.Type == ObjectType.ENEMY_TRIAN || target.Type == ObjectType.ENEMY_TRIANINVERS))
 			{
-				component2.Hit(1);
+				target.Hit(1);
 			}
-			if (raycastHit2D2.transform.tag.Contains("Border"))
+			if (hit.transform.tag.Contains("Border"))
 			{
 				Lr2.SetPosition(0, mTransform.position);
-				Lr2.SetPosition(1, raycastHit2D2.point);
+				Lr2.SetPosition(1, hit.point);
 				break;
 			}
 		}
@@ -651,7 +651,7 @@ public class Ball : MonoBehaviour
 
 	private void RandomizeReflect()
 	{
-		float f = (float)Random.Range(0, 360) * Mathf.Deg2Rad;
+		float f = Random.Range(0, 360) * Mathf.Deg2Rad;
 		SetDirection(new Vector2(Mathf.Sin(f), Mathf.Cos(f)));
 	}
 
@@ -694,12 +694,10 @@ public class Ball : MonoBehaviour
 		while (time < 1f)
 		{
 			yield return new WaitForSeconds(0.01f);
-			float num = Mathf.Abs(SuperManager.Instance.Gun.transform.position.x - myPos.x);
-			num = Mathf.Clamp01(num);
-			myNewPos.y = myPos.y + myPos.y * ((time * time - time) * num * 0.4f);
-			Vector2 vector = SuperManager.Instance.Gun.transform.position;
-			float num2 = Mathf.Lerp(myPos.x, vector.x, time);
-			myNewPos.x = num2;
+			float distance = Mathf.Abs(SuperManager.Instance.Gun.transform.position.x - myPos.x);
+			distance = Mathf.Clamp01(distance);
+			myNewPos.y = myPos.y + myPos.y * ((time * time - time) * distance * 0.4f);
+			myNewPos.x = Mathf.Lerp(myPos.x, SuperManager.Instance.Gun.transform.position.x, time);
 			time += Speed;
 			mTransform.position = myNewPos;
 		}

@@ -335,7 +335,7 @@ public static class Scenes
         });
         Capsule("DailyCapsule", Content(daily), 0, -1.5f, 1, 0);
 
-        var achieveTypes = new[] { AchievmentType.Destroyer, AchievmentType.Cleaner, AchievmentType.Luxury, AchievmentType.Immportal, AchievmentType.Godfather };
+        var achieveTypes = new[] { AchievmentType.Destroyer, AchievmentType.Cleaner, AchievmentType.Luxury, AchievmentType.Immortal, AchievmentType.Godfather };
         var conditions = new[] { new[] { 10, 100, 1000 }, new[] { 1, 5, 20 }, new[] { 1, 3, 10 }, new[] { 1, 5, 20 }, new[] { 1, 3, 10 } };
         Add<AchievementManager>(Obj("AchievementManager"), new
         {

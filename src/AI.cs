@@ -62,7 +62,7 @@ public class AI : MonoBehaviour {
 
     void OnGameOver()
     {
-        StartCoroutine(resatrt());
+        StartCoroutine(Restart());
     }
 
     void OnBossDefeated()
@@ -70,7 +70,7 @@ public class AI : MonoBehaviour {
         StartCoroutine(Next());
     }
 
-    IEnumerator resatrt()
+    IEnumerator Restart()
     {
         yield return new WaitForSecondsRealtime(1f);
         SuperManager.Instance.GUIManager.OnStartButtonClick();

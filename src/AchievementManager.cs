@@ -13,7 +13,7 @@ public static class AchievmentType
     public static string Cleaner = "Cleaner";
     public static string Destroyer = "Destroyer";
     public static string Luxury = "Luxury";
-    public static string Immportal = "Immortal";
+    public static string Immortal = "Immortal";
     public static string Godfather = "Godfather";
 
 }
@@ -62,10 +62,10 @@ public class AchievementManager : MonoBehaviour
     {
         if (Instance.AchievementsList.ContainsKey(type))
         {
-            Achievements achive = Instance.AchievementsList[type];
-            achive.CurrentState += 1;
-            achive = Instance.CheckForUnlock(achive);
-            Instance.AchievementsList[type] = achive;
+            Achievements achieve = Instance.AchievementsList[type];
+            achieve.CurrentState += 1;
+            achieve = Instance.CheckForUnlock(achieve);
+            Instance.AchievementsList[type] = achieve;
         }
         else
         {
@@ -109,7 +109,7 @@ public class AchievementManager : MonoBehaviour
                     {
                         // Reported only when signed in. An unlock made offline is not sent later,
                         // because IsTaken is already saved as 1.
-                        Social.ReportProgress(achieves.Achievment[i].Id, 100.0, (bool succes) => { });
+                        Social.ReportProgress(achieves.Achievment[i].Id, 100.0, (bool success) => { });
                     }
                     PlayerPrefs.SetInt(achieves.Achievment[i].Id, achieves.Achievment[i].IsTaken == true ? 1 : 0);
                     

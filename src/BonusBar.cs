@@ -6,7 +6,7 @@ using DG.Tweening;
 /// Awake and used as the fly-in target.
 /// </summary>
 public class BonusBar : MonoBehaviour {
-	public static BonusBar Instanse = null;
+	public static BonusBar Instance = null;
 	public GameObject FreezeLineMoving;
 	public GameObject BallsHitEncrease;
 	public GameObject GunUpgrade;
@@ -24,9 +24,9 @@ public class BonusBar : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		// Only the first instance registers; later ones keep working but are not reachable through
-		// Instanse.
-		if (Instanse == null) {
-			Instanse = this;
+		// Instance.
+		if (Instance == null) {
+			Instance = this;
 		}
 		x2StartPos = BallsHitEncrease.transform.localPosition;
 		aimStartPos = TrajectoryPredicion.transform.localPosition;

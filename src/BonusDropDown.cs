@@ -32,7 +32,7 @@ public class BonusDropDown : MonoBehaviour {
 		AudioManager.PlayAudio (Name);
 		SuperManager.Instance.GameController.EnabledDropDownBonus (type);
 		transform.position = pos;
-		BonusBar.Instanse.SetActiveBonus (type, pos);
+		BonusBar.Instance.SetActiveBonus (type, pos);
 		EZ_Pooling.EZ_PoolManager.Despawn (transform);
 	}
 }

@@ -69,9 +69,9 @@ public class Capsule : MonoBehaviour
         }
     }
 
-    private void TimeGetCallback(bool succes,string error, DateTime time)
+    private void TimeGetCallback(bool success,string error, DateTime time)
     {
-        if (succes)
+        if (success)
         {
             if (callback!=null)
             {

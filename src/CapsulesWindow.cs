@@ -243,7 +243,7 @@ public class CapsulesWindow : MonoBehaviour {
 		// Ad keys fly in from StartRight and use the Keys2 set.
 		AddKeys(false, false);
 		ButtonWatch.SetActive(false);
-		AchievementManager.UnlockAchievment(AchievmentType.Immportal);
+		AchievementManager.UnlockAchievment(AchievmentType.Immortal);
 		UnityEngine.Analytics.Analytics.CustomEvent("WatchedAddKeys");
 	}
 

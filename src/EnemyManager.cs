@@ -223,7 +223,7 @@ public class EnemyManager : MonoBehaviour
     /// Each cell has four corner points, so v.Length / 4 is the cell count. This also resets Field
     /// from the inspector values.
     /// </summary>
-    void Debuging()
+    void Debugging()
     {
         Field.Set(0, StartY.position.y, Row, Col, offsetX, offsetY, sizeEnemy.x, sizeEnemy.y);
         Vector2[,] v = Field.GetFieldDrawPoints();

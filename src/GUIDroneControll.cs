@@ -228,20 +228,20 @@ public class GUIDroneControll : MonoBehaviour {
 
         if (Input.GetMouseButton(0))
         {
-            Vector2 currPost = Input.mousePosition;
+            Vector2 currPos = Input.mousePosition;
 
             if (lastPos.HasValue)
             {
                 // Speed is the mouse delta in pixels for this frame, e.g. moving from (100,50) to
                 // (110,52) gives (10,2).
-                rotationSpeed = currPost - lastPos.Value;
+                rotationSpeed = currPos - lastPos.Value;
             }
             else
             {
                 rotationSpeed = Vector2.zero;
             }
 
-            lastPos = currPost;
+            lastPos = currPos;
         }
 
         if (Input.GetMouseButtonUp(0))

@@ -188,7 +188,7 @@ public class GameController : MonoBehaviour
 	private void OnCompleted()
 	{
 		SuperManager.Instance.GUIManager.BeganSecondChance();
-		AchievementManager.UnlockAchievment(AchievmentType.Immportal);
+		AchievementManager.UnlockAchievment(AchievmentType.Immortal);
 		InvokeSecondChance();
 		Analytics.CustomEvent("WatchedSecondChance");
 		// Set after InvokeSecondChance, so it survives into the resumed game; RestartGame and
@@ -267,7 +267,7 @@ public class GameController : MonoBehaviour
 		switch (type)
 		{
 			case DropDownObjectType.FREEZE: { bonusFreezeEnabled = true; break; }
-			case DropDownObjectType.HITINCREASE: { SuperManager.Instance.Gun.SwitchHitEncrease(true); break; }
+			case DropDownObjectType.HITINCREASE: { SuperManager.Instance.Gun.SwitchHitIncrease(true); break; }
 			case DropDownObjectType.TRAJECTORY: { SuperManager.Instance.Gun.SwitchTrajectory(true); break; }
 			case DropDownObjectType.GUNUPGRADE: { SuperManager.Instance.Gun.ImprovedGun(true); SuperManager.Instance.Gun.SwitchTripple(); break; }
 			default: { break; }
@@ -289,7 +289,7 @@ public class GameController : MonoBehaviour
 	public void ResetBonuses()
 	{
 		SuperManager.Instance.Gun.SwitchTrajectory(false);
-		SuperManager.Instance.Gun.SwitchHitEncrease(false);
+		SuperManager.Instance.Gun.SwitchHitIncrease(false);
 		bonusFreezeEnabled = false;
 		bonusLineUpEnabled = false;
 		SuperManager.Instance.Gun.ImprovedGun(false);
@@ -349,7 +349,7 @@ public class GameController : MonoBehaviour
 		SuperManager.Instance.GUIManager.CoinsUpdate();
 	}
 
-	private bool isFieldIsEmpty()
+	private bool isFieldEmpty()
 	{
 		int count = 0;
 		// Counts only objects on EnemyMask; pickups on other layers do not make the field count as
@@ -475,7 +475,7 @@ public class GameController : MonoBehaviour
 			// If the field is empty after the move, rows keep stepping down every 0.6 seconds
 			// until something with EnemyMask is on the field, so the player never gets an empty
 			// board.
-			while (isFieldIsEmpty())
+			while (isFieldEmpty())
 			{
 				EnemyManager.Instance.MoveDown();
 				yield return new WaitForSeconds(0.6f);
@@ -484,7 +484,7 @@ public class GameController : MonoBehaviour
 			// player sees.
 			SaveCurrentGame();
 			if (LeaderboardManager.Instance != null)
-				LeaderboardManager.Instance.AddScoreToLeaderBorad(GameState.Level);
+				LeaderboardManager.Instance.AddScoreToLeaderBoard(GameState.Level);
 		}
 		// Set once more outside the branch so the turn ends in READY even after game over set
 		// NONE; coroutineRestart is cleared last so NextTurn can start a new turn.

@@ -57,7 +57,7 @@ public class Gun : MonoBehaviour
     Vector2 rightHandOpenState;
     Vector2 leftHandOpenState;
 
-    private string NameSoundGunLanunch = "GunLaunch";
+    private string NameSoundGunLaunch = "GunLaunch";
 
     public float MaxClampPower = 0.1f;
 
@@ -189,7 +189,7 @@ public class Gun : MonoBehaviour
             StartCoroutine(MoveHands(true));
     }
 
-    public void SwitchHitEncrease (bool isEnable)
+    public void SwitchHitIncrease (bool isEnable)
     {
         isHitIncreased = isEnable;
     }
@@ -205,8 +205,8 @@ public class Gun : MonoBehaviour
     public void Rotate (float degree, float power)
     {
         float curPower = power;
-        if (!BonusBar.Instanse.IsActive(DropDownObjectType.GUNUPGRADE) &&
-            !BonusBar.Instanse.IsActive(DropDownObjectType.TRAJECTORY))
+        if (!BonusBar.Instance.IsActive(DropDownObjectType.GUNUPGRADE) &&
+            !BonusBar.Instance.IsActive(DropDownObjectType.TRAJECTORY))
         {
             curPower = power - 
                        power * GameState.Level / 
@@ -223,9 +223,9 @@ public class Gun : MonoBehaviour
 
         Vector2 hitPoint = td.Draw(curPower,  Balls.Size);
         
-        Vector3 vtornull = hitPoint;
-		Vector3 relativevector = vtornull - leftGun.transform.position;    
-		Vector3 rightrelativevector = vtornull - rightGun.transform.position;    
+        Vector3 target = hitPoint;
+		Vector3 relativevector = target - leftGun.transform.position;    
+		Vector3 rightrelativevector = target - rightGun.transform.position;    
 		float angle = -Mathf.Atan2(relativevector.x, relativevector.y) * Mathf.Rad2Deg;
 		float rightangle = -Mathf.Atan2(rightrelativevector.x, rightrelativevector.y) * Mathf.Rad2Deg;
 
@@ -234,8 +234,8 @@ public class Gun : MonoBehaviour
 
         if (!Single)
         {
-            if (ballsInGun[1] > 0) tdleft.Draw((Vector2)vtornull);
-            if (ballsInGun[2] > 0) tdright.Draw((Vector2)vtornull);
+            if (ballsInGun[1] > 0) tdleft.Draw(hitPoint);
+            if (ballsInGun[2] > 0) tdright.Draw(hitPoint);
         }
     }
 
@@ -405,7 +405,7 @@ public class Gun : MonoBehaviour
         readyVisible = StartCoroutine(coroutineReady(true));
     }
 
-    public void NotReadyVisble ()
+    public void NotReadyVisible ()
     {
         if (readyVisible != null)
             StopCoroutine(readyVisible);
@@ -587,14 +587,14 @@ public class Gun : MonoBehaviour
 
                 UpdateBallsAmount(ballsCount);
             }
-            AudioManager.Instance.Play(NameSoundGunLanunch);
+            AudioManager.Instance.Play(NameSoundGunLaunch);
         }
 
         SwitchTripple();
         yield return StartCoroutine(returnHead());
 
         isLaunchingEnd = true;
-        NotReadyVisble();
+        NotReadyVisible();
     }
 
     IEnumerator ShowFakeBall (Transform gun, Transform point)

@@ -206,7 +206,7 @@ public class ItemController : MonoBehaviour
             LeftArrow.SetActive(false);
         }
 
-        if (SkinNum == SpaceDockManager.Instance.GeItemsCount() - 1)
+        if (SkinNum == SpaceDockManager.Instance.GetItemsCount() - 1)
         {
             RightArrow.SetActive(false);
         }

@@ -61,7 +61,7 @@ public class LastDetailReward : MonoBehaviour
     private void OnCompleted()
     {
         // Counts once per completed video, and only the ball stored by Show gets the part.
-        AchievementManager.UnlockAchievment(AchievmentType.Immportal);
+        AchievementManager.UnlockAchievment(AchievmentType.Immortal);
         Analytics.CustomEvent("WatchedGetTheLastDetail");
         ballInside.AddDroppedAmount(1);
         Hide();

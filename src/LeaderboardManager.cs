@@ -38,7 +38,7 @@ public class LeaderboardManager : MonoBehaviour
 		#endif
 	}
 
-	public void AddScoreToLeaderBorad(int score)
+	public void AddScoreToLeaderBoard(int score)
 	{
 		#if UNITY_ANDROID
 		if (!Social.localUser.authenticated)

@@ -20,7 +20,7 @@ public class SpaceDockManager : MonoBehaviour
     /// <summary>
     /// Количество элементов в доке
     /// </summary>
-    public int GeItemsCount()
+    public int GetItemsCount()
     {
         return items.Length;
     }

@@ -149,16 +149,16 @@ public class Spawner : MonoBehaviour
         // excluded.
         var offset = UnityEngine.Random.Range(1, Field.Cols - currentBoss.MaxWidth);
         EnemyManager.Instance.SetBossView(offset);
-        List<int> gapes = new List<int>();
+        List<int> gaps = new List<int>();
         for (int j = 0; j < offset; j++)
         {
-            gapes.Add(j);
+            gaps.Add(j);
         }
         // Gap columns are those left of the boss and from offset+MaxWidth+offset onward; each boss
         // row places one add-ball bonus in a random gap.
         for (int j = offset + currentBoss.MaxWidth + offset; j < Field.Cols; j++)
         {
-            gapes.Add(j);
+            gaps.Add(j);
         }
         // Yields Rows + 2 rows, since the bound is inclusive.
         for (int i = 0; i <= currentBoss.Rows + 1; i++)
@@ -168,7 +168,7 @@ public class Spawner : MonoBehaviour
             {
                 line[j] = ObjectType.NONE;
             }
-            line[gapes[UnityEngine.Random.Range(0, gapes.Count)]] = ObjectType.BONUS_ADD;
+            line[gaps[UnityEngine.Random.Range(0, gaps.Count)]] = ObjectType.BONUS_ADD;
             yield return line;
         }
     }

@@ -95,16 +95,16 @@ public class TextProcessor : MonoBehaviour {
     /// Each pass fills the first %s with the next value. For example, "%s of %s" with "3" and "5"
     /// gives "3 of 5". Without a %s the value is dropped; braces in the text stay as they are.
     /// </summary>
-    private static string Substitute(string original, string[] subtituted) {
+    private static string Substitute(string original, string[] substituted) {
 
-        if (subtituted.Length > 0) {
+        if (substituted.Length > 0) {
             original = ReplaceFirst (original.Replace ("{", "{{").Replace ("}", "}}"), "%s", "{0}");
-            original = string.Format (original, subtituted [0]);
-            List<string> subs = new List<string> (subtituted);
+            original = string.Format (original, substituted [0]);
+            List<string> subs = new List<string> (substituted);
             subs.RemoveAt (0);
-            subtituted = subs.ToArray ();
+            substituted = subs.ToArray ();
 
-            return Substitute(original, subtituted);
+            return Substitute(original, substituted);
         } else {
             return original;
         }

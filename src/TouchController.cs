@@ -11,7 +11,7 @@ public class TouchController : MonoBehaviour
     public float MaxPowerLength = 200F;
 	public float Sensitivity = 2;
 	public int QueueCount = 10;
-	private Vector2? startMousePose;
+	private Vector2? startMousePos;
 	private float power = 0;
 	private bool canRun;
 	private Queue<float> angles;
@@ -62,30 +62,30 @@ public class TouchController : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			startMousePose = (Vector2)Input.mousePosition; //Take the position where the player press the left button
-			startMousePose = cam.ScreenToWorldPoint((Vector3)startMousePose);
+			startMousePos = (Vector2)Input.mousePosition; //Take the position where the player press the left button
+			startMousePos = cam.ScreenToWorldPoint((Vector3)startMousePos);
 		}
 		if (Input.GetMouseButton(0))
 		{
 			var mp2 = (Vector2)Input.mousePosition;
-			if (startMousePose != null)
+			if (startMousePos != null)
 			{
 				var curMouseP = (Vector2)cam.ScreenToWorldPoint((Vector3)mp2);
 				// Only downward drag adds power, capped at MaxPowerLength and scaled to 0..1.
-				float PowerL = Mathf.Clamp(startMousePose.Value.y - curMouseP.y, 0f, MaxPowerLength);
+				float PowerL = Mathf.Clamp(startMousePos.Value.y - curMouseP.y, 0f, MaxPowerLength);
 				power = Mathf.InverseLerp(0f, MaxPowerLength, PowerL);
 				// Keeps the aim point at least 0.5 units below the start, so the direction always
 				// points up and angle stays defined.
-				if (curMouseP.y > startMousePose.Value.y || (startMousePose.Value.y-curMouseP.y) < 0.5F)
+				if (curMouseP.y > startMousePos.Value.y || (startMousePos.Value.y-curMouseP.y) < 0.5F)
 				{
-					curMouseP.y = startMousePose.Value.y - 0.5F;
+					curMouseP.y = startMousePos.Value.y - 0.5F;
 				}
 
-				var calibratedPose = startMousePose.Value - curMouseP;
-				var angle = Vector2.Angle(transform.up, calibratedPose);
+				var calibratedPos = startMousePos.Value - curMouseP;
+				var angle = Vector2.Angle(transform.up, calibratedPos);
 				// Vector2.Angle has no sign, so dragging left of the start makes the angle
 				// negative.
-				if (curMouseP.x < startMousePose.Value.x)
+				if (curMouseP.x < startMousePos.Value.x)
 				{
 					angle *= -1;
 				}
@@ -102,7 +102,7 @@ public class TouchController : MonoBehaviour
 		}
 		if (Input.GetMouseButtonUp(0))
 		{
-			startMousePose = null;
+			startMousePos = null;
 			if (power > 0)
 			{
 				// Shooting needs power above zero; a release without downward drag resets the gun

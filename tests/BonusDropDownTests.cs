@@ -15,7 +15,7 @@ public class BonusDropDownTests
         play.Shoot();
         play.Wait(1);
         Assert.Contains("sound BonusDropDown", play.Lines);
-        Assert.True(BonusBar.Instanse.IsActive(type));
+        Assert.True(BonusBar.Instance.IsActive(type));
         play.Wait(8);
         return play;
     }

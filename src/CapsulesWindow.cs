@@ -270,7 +270,7 @@ public class CapsulesWindow : MonoBehaviour {
 		}
 	}
 
-	void AddKeys (bool fromRight, bool fromBuy) {
+	void AddKeys (bool fromLeft, bool fromBuy) {
 		Sequence s = DOTween.Sequence().SetUpdate(true);
 		Transform[] objects = null;
 		if (fromBuy)
@@ -284,8 +284,7 @@ public class CapsulesWindow : MonoBehaviour {
 
 		for (int i = 0; i < objects.Length; i++)
 		{
-			// fromRight selects StartLeft; the name does not match the position used.
-			objects[i].position = fromRight ? StartLeft.position : StartRight.position;
+			objects[i].position = fromLeft ? StartLeft.position : StartRight.position;
 			objects[i].gameObject.SetActive(true);
 
 			Transform key = objects[i];

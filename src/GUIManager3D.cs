@@ -134,7 +134,7 @@ public class GUIManager3D : GUIManager
         });
     }
 
-    private bool b25, b33, b48;
+    private bool overAt26, overAt34, overAt49;
 
     private void RunEgg()
     {
@@ -424,12 +424,12 @@ public class GUIManager3D : GUIManager
             // state, so no later branch matches after them.
             if (GameState.MenuStatus == GameState.MenuState.DOCK)
             {
-                bool b = true;
+                bool isPause = true;
                 // Leaving an overlay goes back to game over if it was opened from game over.
-                // Otherwise it goes to pause, and b also selects the drone's pause layout.
+                // Otherwise it goes to pause, and isPause also selects the drone's pause layout.
                 if(lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER)
                 {
-                    b = false;
+                    isPause = false;
                 }
 
                 BackToMenuButton.SetActive(false);
@@ -438,10 +438,10 @@ public class GUIManager3D : GUIManager
 
                 // The drones are shown only after the dock reports it has fully closed, so they do
                 // not overlap its closing animation.
-                StartCoroutine(wait(b));
+                StartCoroutine(wait(isPause));
 
                 lastMenuState = GameState.MenuStatus;
-                GameState.MenuStatus = b ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
+                GameState.MenuStatus = isPause ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
 
                 Color startColor = DockBack.material.color;
                 startColor.a = 0;
@@ -505,19 +505,19 @@ public class GUIManager3D : GUIManager
 
             if (GameState.MenuStatus == GameState.MenuState.INAPP)
             {
-                bool b = true;
+                bool isPause = true;
                 if (lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER)
                 {
-                    b = false;
+                    isPause = false;
                 }
 
                 BackToMenuButton.SetActive(false);
                 InAppPAnel.Hide(true, true);
                 PauseButton.SetActive(true);
 
-                GameState.MenuStatus = b ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
+                GameState.MenuStatus = isPause ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
 
-                Drone.Show(b);
+                Drone.Show(isPause);
                 ShowDrones();
 
                 lastMenuState = GameState.MenuStatus;
@@ -527,10 +527,10 @@ public class GUIManager3D : GUIManager
 
             if (GameState.MenuStatus == GameState.MenuState.ACHIEVE)
             {
-                bool b = true;
+                bool isPause = true;
                 if (lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER)
                 {
-                    b = false;
+                    isPause = false;
                 }
 
                 BackToMenuButton.SetActive(false);
@@ -538,9 +538,9 @@ public class GUIManager3D : GUIManager
                 PauseButton.SetActive(true);
 
                 lastMenuState = GameState.MenuStatus;
-                GameState.MenuStatus = b ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
+                GameState.MenuStatus = isPause ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
 
-                Drone.Show(b);
+                Drone.Show(isPause);
                 ShowDrones();
 
                 CanPushOnlyBack = false;
@@ -548,10 +548,10 @@ public class GUIManager3D : GUIManager
 
             if (GameState.MenuStatus == GameState.MenuState.INFO)
             {
-                bool b = true;
+                bool isPause = true;
                 if (lastMenuState == GameState.MenuState.MAINMENU_GAMEOVER)
                 {
-                    b = false;
+                    isPause = false;
                 }
 
                 BackToMenuButton.SetActive(false);
@@ -559,9 +559,9 @@ public class GUIManager3D : GUIManager
                 PauseButton.SetActive(true);
 
                 lastMenuState = GameState.MenuStatus;
-                GameState.MenuStatus = b ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
+                GameState.MenuStatus = isPause ? GameState.MenuState.MAINMENU_PAUSE : GameState.MenuState.MAINMENU_GAMEOVER;
 
-                Drone.Show(b);
+                Drone.Show(isPause);
                 ShowDrones();
 
                 CanPushOnlyBack = false;
@@ -867,37 +867,37 @@ public class GUIManager3D : GUIManager
         // repeated 34 drops a pending 49.
         if (GameState.Level == 26)
         {
-            b25 = true;
-            if(b33 || b48)
+            overAt26 = true;
+            if(overAt34 || overAt49)
             {
-                b33 = false;
-                b48 = false;
+                overAt34 = false;
+                overAt49 = false;
             }
-        } else if (GameState.Level == 34 && b25)
+        } else if (GameState.Level == 34 && overAt26)
         {
-            b33 = true;
-            if (b48)
+            overAt34 = true;
+            if (overAt49)
             {
-                b48 = false;
+                overAt49 = false;
             }
-        } else if (GameState.Level == 49 && b25 && b33)
+        } else if (GameState.Level == 49 && overAt26 && overAt34)
         {
-            b48 = true;
+            overAt49 = true;
         }
         else
         {
-            b25 = false;
-            b33 = false;
-            b48 = false;
+            overAt26 = false;
+            overAt34 = false;
+            overAt49 = false;
         }
 
         // The flags are cleared once the bonus runs, so it needs the full chain again to show a
         // second time.
-        if (b25 && b33 && b48)
+        if (overAt26 && overAt34 && overAt49)
         {
             RunEgg();
             Analytics.CustomEvent("EggReached!");
-            b25 = false; b33 = false; b48 = false;
+            overAt26 = false; overAt34 = false; overAt49 = false;
         }
 
         lastMenuState = GameState.MenuStatus;

@@ -597,23 +597,23 @@ public class Gun : MonoBehaviour
         NotReadyVisible();
     }
 
-    IEnumerator ShowFakeBall (Transform gun, Transform point)
+    IEnumerator ShowFakeBall (Transform ball, Transform point)
     {
-        gun.gameObject.SetActive(true);
+        ball.gameObject.SetActive(true);
         Vector3 pos = transform.position;
         pos.y -= 0.4f;
-        gun.transform.position = pos;
+        ball.transform.position = pos;
 
         float time = 0;
-        Vector3 curPos = gun.transform.position;
+        Vector3 curPos = ball.transform.position;
         while (time < 1)
         {
             yield return new WaitForEndOfFrame();
             try
             {
-                curPos = gun.transform.position;
+                curPos = ball.transform.position;
                 time += Time.deltaTime * 2;
-                gun.transform.position = Vector2.Lerp(curPos, point.position, time);
+                ball.transform.position = Vector2.Lerp(curPos, point.position, time);
             }
             catch
             {

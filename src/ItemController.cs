@@ -31,7 +31,7 @@ public class ItemController : MonoBehaviour
     [SerializeField] private Text TextChoose;
     private BallObject skin;
     public SpriteRenderer ApplyArrow;
-    private bool can = true;
+    private bool isHidden = true;
     private ItemInformationPanel infoPanel;
     public GameObject LeftArrow;
     public GameObject RightArrow;
@@ -64,13 +64,13 @@ public class ItemController : MonoBehaviour
 
         // The drone is only placed off-screen when a previous Hide has completed; if Show
         // interrupts a hide, it flies back from where it currently is.
-        if (can)
+        if (isHidden)
         {
             Vector3 pos = Drone.position;
             pos.x = fromRight ? 7 : -7;
             Drone.position = pos;
 
-            can = false;
+            isHidden = false;
         }
 
         //Вызов анимации показа элемента дока
@@ -104,7 +104,7 @@ public class ItemController : MonoBehaviour
             Drone.gameObject.SetActive(false);
             // Set only after the hide tween finishes, so the next Show snaps the drone to the edge
             // only once it is fully gone.
-            can = true;
+            isHidden = true;
             BlackHole.SetActive(false);
             LeftArrow.SetActive(false);
             RightArrow.SetActive(false);
@@ -153,13 +153,13 @@ public class ItemController : MonoBehaviour
         {
             ButtonBuyCost.SetActive(true);
             TextBuyCost.text = skin.Cost.ToString();
-            float delay = skin.DroppedAmount;
+            float dropped = skin.DroppedAmount;
             // Caps the shown count at the requirement, e.g. 7 dropped of 5 needed shows "5 of 5".
-            if (delay > skin.NeedToDrop) delay = skin.NeedToDrop;
+            if (dropped > skin.NeedToDrop) dropped = skin.NeedToDrop;
             string str = "You have %s%s%s of %s parts \nof this drone";
             string a = "<color=#FFFFFFFF>";
             string b = "</color>";
-            TextEvery.text = str.Translate(a, delay.ToString(), b, skin.NeedToDrop.ToString());
+            TextEvery.text = str.Translate(a, dropped.ToString(), b, skin.NeedToDrop.ToString());
         }
         else
         {

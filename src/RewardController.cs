@@ -29,10 +29,10 @@ public class RewardController : MonoBehaviour
                     case Reward.rewardtype.BALL:
                     cell.Object = CellType.BALL;
                     var ball = SkinContainer.Instance.GetBallByType(Rewards[index].BallType);
-                    var Ball = new SkinContainer.RewardCell();
-                    Ball.Ball = ball;
-                    Ball.count = Rewards[index].count;
-                    cell.Ball = Ball;
+                    var rewardCell = new SkinContainer.RewardCell();
+                    rewardCell.Ball = ball;
+                    rewardCell.count = Rewards[index].count;
+                    cell.Ball = rewardCell;
                     break;
             }
         }

@@ -38,21 +38,21 @@ public class TouchController : MonoBehaviour
 	{
 		// Input over UI elements is ignored; on mobile this is only checked while a touch is
 		// present.
-		var b = true;
+		var isOverUI = true;
 		if (GameState.IsMobile)
 		{
 			if (Input.touchCount > 0)
-				b = EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId);
+				isOverUI = EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId);
 		}
 		else
 		{
-			b = EventSystem.current.IsPointerOverGameObject();
+			isOverUI = EventSystem.current.IsPointerOverGameObject();
 		}
-		if (GameState.Status == GameState.State.READY && !b)
+		if (GameState.Status == GameState.State.READY && !isOverUI)
 		{
 			GetTouch();
 		}
-		if (GameState.Status == GameState.State.WAIT && canRun && !b)
+		if (GameState.Status == GameState.State.WAIT && canRun && !isOverUI)
 		{
 			GetSpeedBoost();
 		}

@@ -107,33 +107,33 @@ public class Achieve : MonoBehaviour
         }
 
         var curr = AchieveObject.CurrentLineLen;
-        var v2 = AchieveHover.size;
+        var hoverSize = AchieveHover.size;
         // The width is the fraction times 2.56, with a floor of 0.19 so the bar never vanishes.
         // For example, 0.5 gives 1.28 and 0 gives 0.19.
-        v2.x = (maxHoverWidth * curr) < minHoverWidth ? minHoverWidth : maxHoverWidth * curr;
+        hoverSize.x = (maxHoverWidth * curr) < minHoverWidth ? minHoverWidth : maxHoverWidth * curr;
 
         if (withAnimation)
         {
             // The bar restarts from the minimum width and grows to the target. SetUpdate(true)
             // uses unscaled time, so the tween still plays when the time scale is zero.
-            var v23 = v2;
-            v23.x = minHoverWidth;
-            AchieveHover.size = v23;
+            var startSize = hoverSize;
+            startSize.x = minHoverWidth;
+            AchieveHover.size = startSize;
 
-            DOTween.To(() => AchieveHover.size, x => AchieveHover.size = x, v2, 1.0f).SetUpdate(true);
+            DOTween.To(() => AchieveHover.size, x => AchieveHover.size = x, hoverSize, 1.0f).SetUpdate(true);
         }
         else
         {
-            AchieveHover.size = v2;
+            AchieveHover.size = hoverSize;
         }
 
-        var v3 = AchievesCount.size;
-        v3.x = Sizes[AchieveObject.GotRewardNum];
+        var countSize = AchievesCount.size;
+        countSize.x = Sizes[AchieveObject.GotRewardNum];
 
         if(withAnimation)
-            DOTween.To(() => AchievesCount.size, x => AchievesCount.size = x, v3, 1.0f).SetUpdate(true);
+            DOTween.To(() => AchievesCount.size, x => AchievesCount.size = x, countSize, 1.0f).SetUpdate(true);
         else
-            AchievesCount.size = v3;
+            AchievesCount.size = countSize;
 
 		// At six claims, the count matches the last Sizes entry and only the raw progress number
 		// is shown.

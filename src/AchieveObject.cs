@@ -33,11 +33,11 @@ public class AchieveObject : ScriptableObject
         }
     }
 
-    public void Reset(int num)
+    public void Reset(int tier)
     {
         // The cursor steps back one when the reset tier is at or below it, clamped at 0. The
         // claimed count drops only if it now exceeds the cursor.
-        if(CurrentAchieve >= num)
+        if(CurrentAchieve >= tier)
         {
             CurrentAchieve--;
             CurrentAchieve = CurrentAchieve < 0 ? 0 : CurrentAchieve;
@@ -91,14 +91,14 @@ public class AchieveObject : ScriptableObject
     {
         get
         {
-            int num = 0;
+            int start = 0;
             if(CurrentAchieve > 0)
             {
                 // Example: with conditions 10 and 25 at tier 1, the start is 10. A state of 16
                 // then gives 0.4, and InverseLerp clamps to 0..1.
-                num = achieve.Achievment[CurrentAchieve - 1].Condition;
+                start = achieve.Achievment[CurrentAchieve - 1].Condition;
             }
-            var n = Mathf.InverseLerp(num, achieve.Achievment[CurrentAchieve].Condition, CurrentState);
+            var n = Mathf.InverseLerp(start, achieve.Achievment[CurrentAchieve].Condition, CurrentState);
             var min = Mathf.Lerp(0, 1, n);
 
             return min;

@@ -67,16 +67,16 @@ public class BonusCollector : BonusMoveRandomizer {
 	protected override void Die(){
 		// isCanBurn is false only after restart, so no ball is spawned then.
 		if (amountToBoom > 0 && isCanBurn) {
-			Transform sp = SuperManager.Instance.Pool.GetEnemy (ObjectType.BALL);
-			sp.position = transform.position;
+			Transform spawned = SuperManager.Instance.Pool.GetEnemy (ObjectType.BALL);
+			spawned.position = transform.position;
 
-			Ball ba = sp.GetComponent<Ball> ();
-			ba.Bonused (amountToBoom);
-			Transform dr = EZ_Pooling.EZ_PoolManager.Spawn(SuperManager.Instance.Gun.standartDrones, Vector2.zero, Quaternion.identity);
-			dr.parent = sp;
-			dr.localPosition = Vector2.zero;
-			ba.SetView (dr);
-			ba.SetDirection (speed.normalized);
+			Ball ball = spawned.GetComponent<Ball> ();
+			ball.Bonused (amountToBoom);
+			Transform droneView = EZ_Pooling.EZ_PoolManager.Spawn(SuperManager.Instance.Gun.standartDrones, Vector2.zero, Quaternion.identity);
+			droneView.parent = spawned;
+			droneView.localPosition = Vector2.zero;
+			ball.SetView (droneView);
+			ball.SetDirection (speed.normalized);
 			SuperManager.Instance.GameController.BonusCollector ();
 		}
 		// Balances the CanContinue raised by the first hit when no ball is released.

@@ -69,10 +69,10 @@ public class BonusMoveRandomizer : FieldObject
         Play();
         // Brief 0.9x squash as hit feedback; only one runs at a time, so the scale is always
         // restored to its original value.
-        var temp = transform.localScale;
+        var startScale = transform.localScale;
         transform.localScale = transform.localScale * 0.9f;
         yield return new WaitForSeconds (0.01f);
-        transform.localScale = temp;
+        transform.localScale = startScale;
         mCoroutineReact = null;
     }
 

@@ -50,18 +50,18 @@ public class BossController : MonoBehaviour
     /// </summary>
     public void ChooseBoss (int level)
     {
-        int x = BossSpawnNums.Length - 1;
+        int bossIndex = BossSpawnNums.Length - 1;
         for (int i=0;i<BossSpawnNums.Length;++i)
         {
             if (level<=BossSpawnNums[i])
             {
-                x = i;
+                bossIndex = i;
                 break;
             }
         }
-        CurrentBoss.Boss = Bosses[x];
-        CurrentBoss.BossSpawnNum = BossSpawnNums[x];
-        CurrentBoss.BossNumInOrder = x;
+        CurrentBoss.Boss = Bosses[bossIndex];
+        CurrentBoss.BossSpawnNum = BossSpawnNums[bossIndex];
+        CurrentBoss.BossNumInOrder = bossIndex;
 
         Spawner.Instance.ChangeBoss();
         EnemyManager.Instance.ChooseBoss();

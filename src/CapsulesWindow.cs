@@ -111,12 +111,12 @@ public class CapsulesWindow : MonoBehaviour {
 		{
 			Sprite reward = null;
 			// Assumes panel.Length is no larger than indexes.Count.
-			RewardController.Cell cc = RewardedCells[indexes[i]];
-			if (cc.Object == RewardController.CellType.BALL)
+			RewardController.Cell cell = RewardedCells[indexes[i]];
+			if (cell.Object == RewardController.CellType.BALL)
 			{
 				reward = RewardedCells[indexes[i]].Ball.Ball.RewardView;
 			}
-			if (cc.Object == RewardController.CellType.COINS)
+			if (cell.Object == RewardController.CellType.COINS)
 			{
 				reward = RewardedCells[indexes[i]].CoinSprite;
 			}
@@ -150,13 +150,11 @@ public class CapsulesWindow : MonoBehaviour {
 			reward.CoinSprite = RewardController.Instance.GetCoinsSprite(coins);
 		}
 
-		int tmp = capsule.CellNum;
-
 		// Clears the preview slot for this cell; only the first match is cleared when cell 0 is
 		// duplicated.
 		for (int i = 0; i < panel.Length; i++)
 		{
-			if (tmp == indexes[i])
+			if (capsule.CellNum == indexes[i])
 			{
 				panel[i].sprite = null;
 				break;
@@ -203,11 +201,11 @@ public class CapsulesWindow : MonoBehaviour {
 
 	}
 
-	public void OpenCapsule (int num) {
+	public void OpenCapsule (int cellNum) {
 
 		for (int i = 0; i < panel.Length; i++)
 		{
-			if (num == indexes[i])
+			if (cellNum == indexes[i])
 			{
 				panel[i].sprite = null;
 				break;
@@ -215,7 +213,7 @@ public class CapsulesWindow : MonoBehaviour {
 		}
 
 		KeysAmount--;
-		yourReward.Open(RewardedCells[num]);
+		yourReward.Open(RewardedCells[cellNum]);
 	}
 
 	public void ShowReward () {

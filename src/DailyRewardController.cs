@@ -194,7 +194,7 @@ public class DailyRewardController : MonoBehaviour {
 			lastRewardedTime = null;
 		}
 
-		bool flag = false;
+		bool isStreakReset = false;
 
 		if (lastRewardedTime != null)
 		{
@@ -214,25 +214,25 @@ public class DailyRewardController : MonoBehaviour {
 				dayNumber = 0;
 				dayToGetReward = 0;
 				canUserGetReward = false;
-				flag = true;
+				isStreakReset = true;
 			}
 		}
 		else
 		{
 			dayNumber = 0;
 			dayToGetReward = 0;
-			flag = true;
+			isStreakReset = true;
 			canUserGetReward = false;
 		}
 
-		if (canUserGetReward && !flag)
+		if (canUserGetReward && !isStreakReset)
 		{
 			RewardObject.Instance.ThisDayCanBeRewarded(dayNumber + 1);
 		}
 
 		// Saves a reset streak at once; this runs dayNumber++, so the stored day becomes 1 while
 		// dayToGetReward stays 0.
-		if (!canUserGetReward && flag)
+		if (!canUserGetReward && isStreakReset)
 		{
 			Save();
 		}

@@ -54,10 +54,10 @@ public class DownBorder : MonoBehaviour
         }
     }
 
-    public void Switch(bool param)
+    public void Switch(bool isOn)
     {
         Color color = mRenderer.color;
-        if (param)
+        if (isOn)
         {
             color.a = 1;
             // The sounds play only on a real change: on from fully transparent, off from visible.
@@ -71,20 +71,20 @@ public class DownBorder : MonoBehaviour
             color.a = 0;
         }
 
-        if (param)
+        if (isOn)
         {
             // The renderer is enabled when the fade-in starts and disabled only after the fade-out
             // completes, so the fade stays visible.
             DOTween.ToAlpha(() => mRenderer.color, x => mRenderer.color = x, color.a, 1).SetEase(Ease.InOutBounce)
-                .OnStart(() => mRenderer.enabled = param);
+                .OnStart(() => mRenderer.enabled = isOn);
         }
         else
         {
             DOTween.ToAlpha(() => mRenderer.color, x => mRenderer.color = x, color.a, 1).SetEase(Ease.InOutBounce)
-                .OnComplete(() => mRenderer.enabled = !param);
+                .OnComplete(() => mRenderer.enabled = !isOn);
         }
-        isActivate = param;
+        isActivate = isOn;
         // The collider switches immediately, without waiting for the fade.
-        mCollider.enabled = param;
+        mCollider.enabled = isOn;
     }
 }

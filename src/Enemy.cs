@@ -37,7 +37,7 @@ public class Enemy : FieldObject
     private Collider2D mCollider;
     private Coroutine changeSprite;
     private int count;
-    private GameObject tm;
+    private GameObject textObject;
     private Coroutine mCoroutineAnimation;
     private int? startCount;
 
@@ -182,7 +182,7 @@ public class Enemy : FieldObject
 
     private void Awake()
     {
-        tm = GetComponentInChildren<TextMesh>().gameObject;
+        textObject = GetComponentInChildren<TextMesh>().gameObject;
         CurMat = CommonMat;
         mCollider = gameObject.GetComponent<Collider2D>();
         mCoroutineAnimation = StartCoroutine(CoroutineAnimation());
@@ -336,7 +336,7 @@ public class Enemy : FieldObject
             mShieldSkin.enabled = false;
         }
 
-        tm.SetActive(false);
+        textObject.SetActive(false);
         if (ExplodeParticle != null)
         {
             if (!ExplodeParticle.isPlaying)
@@ -394,7 +394,7 @@ public class Enemy : FieldObject
 
         mSign.material.color = CommonSignColor;
         text.color = CommonTextColor;
-        tm.SetActive(true);
+        textObject.SetActive(true);
         mCoroutineAnimation = null;
         canDie = true;
         canCallGameOver = true;

@@ -156,14 +156,14 @@ public class EnemyManager : MonoBehaviour
     private void FillNextLine()
     {
         // Получаем ряд
-        ObjectType[] nel = Spawner.Instance.GetNextEnemyLine();
+        ObjectType[] nextLine = Spawner.Instance.GetNextEnemyLine();
 
         // заполняем врагами
         for (int i = 0; i < Col; i++)
         {
             // если в ячейке рандома был записан тип, то спавним не трогая саму ячейку
             // как врага он будет добавлен во фрагмент поля.
-            Transform t = Spawner.Instance.GetEnemy(nel[i]);
+            Transform t = Spawner.Instance.GetEnemy(nextLine[i]);
 
             if (t != null)
             {

@@ -10,7 +10,7 @@ public class ExplodeController : MonoBehaviour {
     private ParticleSystem[] particles;
     private Queue<ParticleSystem> explodesPool;
     private Coroutine Explosions;
-    private string NameD = "BossDestroy";
+    private string NameSoundBossDestroy = "BossDestroy";
 
     private void Start()
     {
@@ -40,7 +40,7 @@ public class ExplodeController : MonoBehaviour {
             {
                 particle.Play();
             }
-            AudioManager.PlayAudio(NameD);
+            AudioManager.PlayAudio(NameSoundBossDestroy);
             explodesPool.Enqueue(particle);
             // Waits 0 to 0.5 s, so with a zero delay the next explosion comes on the next frame.
             yield return new WaitForSeconds(delay);

@@ -243,7 +243,7 @@ public class GUIManager3D : GUIManager
             GameState.MenuStatus = GameState.MenuState.GAMEPLAY;
             // Input stays locked for one real-time second after resuming, so a double tap cannot
             // trigger another button during the fade-out.
-            StartCoroutine(del());
+            StartCoroutine(unlockPushOnlyBack());
             SuperManager.Instance.GameController.Paused(false);
             HideMenu();
         }
@@ -252,7 +252,7 @@ public class GUIManager3D : GUIManager
     /// <summary>
     /// Uses real time so the unlock still happens while Time.timeScale is zero.
     /// </summary>
-    IEnumerator del()
+    IEnumerator unlockPushOnlyBack()
     {
         yield return new WaitForSecondsRealtime(1.0f);
         CanPushOnlyBack = false;

@@ -279,8 +279,8 @@ public class GameController : MonoBehaviour
 		GameState.Level = GamePorgressSaver.GetStateLevel();
 		SuperManager.Instance.Gun.BallsCount = GamePorgressSaver.GetStateBall();
 		EnemyManager.Instance.ReestablishField();
-		float GunPos = GamePorgressSaver.GetGunPos();
-		SuperManager.Instance.Gun.transform.position = new Vector3(GunPos, SuperManager.Instance.Gun.transform.position.y, SuperManager.Instance.Gun.transform.position.z);
+		float gunPos = GamePorgressSaver.GetGunPos();
+		SuperManager.Instance.Gun.transform.position = new Vector3(gunPos, SuperManager.Instance.Gun.transform.position.y, SuperManager.Instance.Gun.transform.position.z);
 		SuperManager.Instance.BossController.ChooseBoss(GameState.Level);
 		ballsToIncrease = 0;
 		SuperManager.Instance.Gun.SetDrone(SkinContainer.Instance.GetCurrentDrone());

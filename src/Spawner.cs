@@ -15,7 +15,7 @@ public class Spawner : MonoBehaviour
     private IEnumerator nextBossLine;
     public bool bossIsComming;
     private BossObject currentBoss;
-    private int ll;
+    private int _lastLine;
     [SerializeField] private BonusProbably[] bonusesProbably;
 
     [Tooltip("Implementing chance to spawn enemy by curve in range 0..EnemyChanceCurve")]
@@ -232,8 +232,8 @@ public class Spawner : MonoBehaviour
     }
     private int lastLine
     {
-        get { return ll; }
-        set { ll = value; PlayerPrefs.SetInt("LASTLINE", ll); }
+        get { return _lastLine; }
+        set { _lastLine = value; PlayerPrefs.SetInt("LASTLINE", _lastLine); }
     }
     /// <summary>
     /// Below level 200 every row gets an add-ball bonus; at higher levels lastLine counts rows to

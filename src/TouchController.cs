@@ -67,13 +67,13 @@ public class TouchController : MonoBehaviour
 		}
 		if (Input.GetMouseButton(0))
 		{
-			var mp2 = (Vector2)Input.mousePosition;
+			var mousePos = (Vector2)Input.mousePosition;
 			if (startMousePos != null)
 			{
-				var curMouseP = (Vector2)cam.ScreenToWorldPoint((Vector3)mp2);
+				var curMouseP = (Vector2)cam.ScreenToWorldPoint((Vector3)mousePos);
 				// Only downward drag adds power, capped at MaxPowerLength and scaled to 0..1.
-				float PowerL = Mathf.Clamp(startMousePos.Value.y - curMouseP.y, 0f, MaxPowerLength);
-				power = Mathf.InverseLerp(0f, MaxPowerLength, PowerL);
+				float powerLength = Mathf.Clamp(startMousePos.Value.y - curMouseP.y, 0f, MaxPowerLength);
+				power = Mathf.InverseLerp(0f, MaxPowerLength, powerLength);
 				// Keeps the aim point at least 0.5 units below the start, so the direction always
 				// points up and angle stays defined.
 				if (curMouseP.y > startMousePos.Value.y || (startMousePos.Value.y-curMouseP.y) < 0.5F)

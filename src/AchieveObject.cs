@@ -99,9 +99,7 @@ public class AchieveObject : ScriptableObject
                 start = achieve.Achievment[CurrentAchieve - 1].Condition;
             }
             var n = Mathf.InverseLerp(start, achieve.Achievment[CurrentAchieve].Condition, CurrentState);
-            var min = Mathf.Lerp(0, 1, n);
-
-            return min;
+            return Mathf.Lerp(0, 1, n);
         }
     }
 
@@ -111,9 +109,7 @@ public class AchieveObject : ScriptableObject
         {
             // Example: with 7 tiers and the cursor at 3, this gives 0.5.
             var n = Mathf.InverseLerp(0, achieve.Achievment.Length - 1, CurrentAchieve);
-            var min = Mathf.Lerp(0, 1, n);
-
-            return min;
+            return Mathf.Lerp(0, 1, n);
         }
 	}
 

@@ -280,8 +280,7 @@ public class Ball : MonoBehaviour
 		}
 		if (isPerforator && !firstPerforatorObjExits)
 		{
-			Vector3 position = mTransform.position;
-			Collider2D overlapped = Physics2D.OverlapCircle(position, 0.35f, Mask);
+			Collider2D overlapped = Physics2D.OverlapCircle(mTransform.position, 0.35f, Mask);
 			if (overlapped)
 			{
 				firstPerforatorObjExits = overlapped;

@@ -49,12 +49,8 @@ public class BonusCoin : BonusAdd {
 			// both reset to 2000 and zero before despawn.
 			mlightRen.material.renderQueue = 3001;
 			mSignRen.material.renderQueue = 3001;
-			Vector3 pos = mlightRen.transform.localPosition;
-			pos = new Vector3 (0, 0, -0.1f);
-			mlightRen.transform.localPosition = pos;
-			Vector3 posl = mlightRen.transform.localPosition;
-			posl = new Vector3 (0, 0, -0.1f);
-			mSignRen.transform.localPosition = posl;
+			mlightRen.transform.localPosition = new Vector3 (0, 0, -0.1f);
+			mSignRen.transform.localPosition = new Vector3 (0, 0, -0.1f);
 			yield return StartCoroutine (coroutineMoveUp ());
 		}
 		mRenderer.material.SetFloat ("_DissolvePower", 1);

@@ -333,10 +333,6 @@ public class GUIManager3D : GUIManager
             DockBack.material.DOColor(startColor, 1.0f).SetUpdate(true).OnComplete(()=> {
                 BackgroundImage.enabled = false;
             }).SetId(1);
-
-            // endColor is computed but never used.
-            Color endColor = BackgroundImage.material.color;
-            endColor.a = 0;
         }
     }
 
@@ -364,9 +360,6 @@ public class GUIManager3D : GUIManager
             DockBack.material.DOColor(startColor, 1.0f).SetUpdate(true).OnComplete(() => {
                 BackgroundImage.enabled = false;
             }).SetId(1);
-
-            Color endColor = BackgroundImage.material.color;
-            endColor.a = 0;
         }
     }
 

@@ -40,9 +40,7 @@ public static class GameState
         // gives 15.
         set
         {
-            int tmp = PlayerPrefs.GetInt(REWARDTOGET, 0);
-            tmp = tmp + value;
-            PlayerPrefs.SetInt(REWARDTOGET, tmp);
+            PlayerPrefs.SetInt(REWARDTOGET, PlayerPrefs.GetInt(REWARDTOGET, 0) + value);
         }
     }
     

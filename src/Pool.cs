@@ -28,66 +28,48 @@ public class Pool : MonoBehaviour
 
     public Transform GetEnemy(ObjectType type)
     {
-        Transform obj = null;
         switch (type)
         {
 			case ObjectType.ENEMY:
 				// Random.Range with int bounds excludes the upper bound, so any of the array's
 				// prefabs can be picked; an empty array would throw on indexing.
 				int i = UnityEngine.Random.Range(0, EnemiesPrefab.Length);
-				obj = EZ_PoolManager.Spawn(EnemiesPrefab[i], Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(EnemiesPrefab[i], Vector2.zero, Quaternion.identity);
 			case ObjectType.ENEMY_CUT:
 				i = UnityEngine.Random.Range(0, EnemiesCut.Length);
-				obj = EZ_PoolManager.Spawn(EnemiesCut[i], Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(EnemiesCut[i], Vector2.zero, Quaternion.identity);
 			case ObjectType.ENEMY_TRIAN:
 				i = UnityEngine.Random.Range(0, EnemiesTrian.Length);
-				obj = EZ_PoolManager.Spawn(EnemiesTrian[i], Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(EnemiesTrian[i], Vector2.zero, Quaternion.identity);
 			case ObjectType.ENEMY_TRIANINVERS:
 				i = UnityEngine.Random.Range(0, EnemiesTrianInv.Length);
-				obj = EZ_PoolManager.Spawn(EnemiesTrianInv[i], Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(EnemiesTrianInv[i], Vector2.zero, Quaternion.identity);
 			case ObjectType.BALL:
-                obj = EZ_PoolManager.Spawn(BallPrefab, Vector2.zero, Quaternion.identity);
-                return obj;
+                return EZ_PoolManager.Spawn(BallPrefab, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_ADD:
-                obj = EZ_PoolManager.Spawn(bonusAddPrefab, Vector2.zero, Quaternion.identity);
-                return obj;
+                return EZ_PoolManager.Spawn(bonusAddPrefab, Vector2.zero, Quaternion.identity);
 			case ObjectType.BOSS:
-				obj = EZ_PoolManager.Spawn(bossPrefab, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bossPrefab, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_RANDOMAIZER:
-				obj = EZ_PoolManager.Spawn(bonusRandomaizerPrefab, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusRandomaizerPrefab, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_HORIZONTAL:
-				obj = EZ_PoolManager.Spawn(bonusHorizontal, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusHorizontal, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_VERTICAL:
-				obj = EZ_PoolManager.Spawn(bonusVertical, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusVertical, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_BOMB:
-				obj = EZ_PoolManager.Spawn(bonusBomb, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusBomb, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_LINEUP:
-				obj = EZ_PoolManager.Spawn(bonusLineUp, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusLineUp, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_DOWNSIDE:
-				obj = EZ_PoolManager.Spawn(bonusDownSide, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusDownSide, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_COLLECTOR:
-				obj = EZ_PoolManager.Spawn(bonusCollector, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusCollector, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_BLACKHOLE:
-				obj = EZ_PoolManager.Spawn(bonusBlackhole, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusBlackhole, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_COIN:
-				obj = EZ_PoolManager.Spawn(bonusCoin, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusCoin, Vector2.zero, Quaternion.identity);
 			case ObjectType.BONUS_DROPDOWN:
-				obj = EZ_PoolManager.Spawn(bonusDropDown, Vector2.zero, Quaternion.identity);
-				return obj;
+				return EZ_PoolManager.Spawn(bonusDropDown, Vector2.zero, Quaternion.identity);
         }
         // Types without a case here (such as NONE) return null, so callers must handle a null
         // Transform.
@@ -99,7 +81,6 @@ public class Pool : MonoBehaviour
 	/// </summary>
 	public Transform GetBoss(Transform prefab)
 	{
-		var obj = EZ_PoolManager.Spawn(prefab, Vector2.zero, Quaternion.identity);
-		return obj;
+		return EZ_PoolManager.Spawn(prefab, Vector2.zero, Quaternion.identity);
 	}
 }

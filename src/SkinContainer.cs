@@ -116,7 +116,6 @@ public class SkinContainer : MonoBehaviour
     public BallObject GetBallByType(BallType.Type ballType)
     {
         // Returns null if no skin has this type.
-        BallObject answer = balls.Where(b => b.Type == ballType).ToArray().FirstOrDefault();
-        return answer;
+        return balls.Where(b => b.Type == ballType).ToArray().FirstOrDefault();
     }
 }

@@ -173,7 +173,7 @@ public class SpaceDockManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            lastPos = (Vector2)Input.mousePosition;
+            lastPos = Input.mousePosition;
         }
 
         if (Input.GetMouseButtonUp(0))

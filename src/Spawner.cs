@@ -128,19 +128,16 @@ public class Spawner : MonoBehaviour
         // same turn.
         if (bossIsComming && nextBossLine.MoveNext())
         {
-            var line = (ObjectType[])nextBossLine.Current;
-            return line;
+            return (ObjectType[])nextBossLine.Current;
         }
         if (bossIsComming)
         {
             bossIsComming = false;
-            var line = CalculateNormalLine();
-            return line;
+            return CalculateNormalLine();
         }
         else //next regular line
         { 
-            var line = CalculateNormalLine();
-            return line;
+            return CalculateNormalLine();
         }
     }
     IEnumerator GetNextBossLine()

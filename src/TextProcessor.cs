@@ -121,9 +121,7 @@ public class TextProcessor : MonoBehaviour {
     }
 
     private static TextProcessor GetInstance() {
-        TextProcessor processor = TextProcessor.Instance;
-
-        return processor;
+        return Instance;
     }
 
     /// <summary>

@@ -62,7 +62,7 @@ public class TouchController : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			startMousePos = (Vector2)Input.mousePosition; //Take the position where the player press the left button
+			startMousePos = Input.mousePosition; //Take the position where the player press the left button
 			startMousePos = cam.ScreenToWorldPoint((Vector3)startMousePos);
 		}
 		if (Input.GetMouseButton(0))
@@ -70,7 +70,7 @@ public class TouchController : MonoBehaviour
 			var mousePos = (Vector2)Input.mousePosition;
 			if (startMousePos != null)
 			{
-				var curMouseP = (Vector2)cam.ScreenToWorldPoint((Vector3)mousePos);
+				var curMouseP = (Vector2)cam.ScreenToWorldPoint(mousePos);
 				// Only downward drag adds power, capped at MaxPowerLength and scaled to 0..1.
 				float powerLength = Mathf.Clamp(startMousePos.Value.y - curMouseP.y, 0f, MaxPowerLength);
 				power = Mathf.InverseLerp(0f, MaxPowerLength, powerLength);
